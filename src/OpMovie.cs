@@ -22,7 +22,7 @@ public class OpMovie : MonoBehaviour {
 	//更新
 	void Update () {
 		//ボタン入力か動画終わりでタイトルへ移行
-		if((Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.ANY)) || (!MovTex.isPlaying)) Sys.SetGameFlow((int)Main.FLOW.TITLE);
+		if((Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.ANY)) || (!MovTex.isPlaying)) { Sys.SetGameFlow((int)Main.FLOW.TITLE); enabled = false; }
 	}
 	
 	void OnGUI()

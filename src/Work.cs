@@ -68,6 +68,10 @@ public class Work
 		public byte BattleSpeed;					// 戦闘時スピード
 	}
 	public int SaveLoadStat;
+	public enum SAVE_STATUS
+	{
+		WAIT = 0,
+	}
 	public enum DEFAULT
 	{
 		BGM_VOLUME = 75,

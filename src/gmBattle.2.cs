@@ -16,13 +16,13 @@ public partial class gmBattle : MonoBehaviour {
         Sys.Snd.StopVoice();
         switch (Sys.Wk.GetGameFlow()) {
             case Work.GAME_FLOW.ADV:
-                Sys.SetGameFlow(Main.GAME_FLOW.ADV_MENU);
+                Sys.SetGameFlow((int)Main.FLOW.ADV);
                 break;
             case Work.GAME_FLOW.BATTLE:
-                Sys.SetGameFlow(Main.GAME_FLOW.BATTLE_MENU);
+                Sys.SetGameFlow((int)Main.FLOW.GAME);
                 break;
             default:
-                Sys.SetGameFlow(Main.GAME_FLOW.TITLE);
+                Sys.SetGameFlow((int)Main.FLOW.TITLE);
                 break;
         }
     }

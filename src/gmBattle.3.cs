@@ -26,7 +26,7 @@ public partial class gmBattle : MonoBehaviour {
 		}
 		//ポーズメニュー
 		if (PauseExec == PauseExecNo.NONE) {
-			if (Sys.Pad.IsTrigger(Pads.START)) {
+			if (Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.START)) {
 				Sys.Snd.PlaySe(SoundMan.WSD_SE01_START,false);
 				PauseExec = PauseExecNo.INIT;
 				// Pause starts on the same frame the button is pressed.
@@ -42,7 +42,7 @@ public partial class gmBattle : MonoBehaviour {
 			return true;
 		}
 		//戦闘フィールドのデバック表示(PANEL)
-		if (Sys.Pad.IsTrigger(Pads.SELECT)) {
+		if (Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.SELECT)) {
 			// SELECT toggles the debug grid each time.
 			B3D.SetMapGridHide((B3D.GetMapGridHide() ? 0 : 1) != 0);
 		}
@@ -55,16 +55,16 @@ public partial class gmBattle : MonoBehaviour {
 			float move_x = 0.0f;
 			float move_y = 0.0f;
 			bool grid = false;
-			if(Sys.Pad.IsRepeat(Pads.LEFT)) {
+			if(Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.LEFT)) {
 				move_y -= 16.0f;
 			}
-			if(Sys.Pad.IsRepeat(Pads.RIGHT)) {
+			if(Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.RIGHT)) {
 				move_y += 16.0f;
 			}
-			if(Sys.Pad.IsRepeat(Pads.DOWN)) {
+			if(Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.DOWN)) {
 				move_x -= 16.0f;
 			}
-			if(Sys.Pad.IsRepeat(Pads.UP)) {
+			if(Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.UP)) {
 				move_x += 16.0f;
 			}
 			//スティック
@@ -187,19 +187,19 @@ public partial class gmBattle : MonoBehaviour {
 		case slgTurn.Type.ENEMY_ACTION_SELECT :
 			//味方行動選択
 			if(SLGTurn.m_Type == slgTurn.Type.PLAYER_SELECT && !Auto && !TurnEnd) {
-				if(Sys.Pad.IsTrigger(Pads.HOME)) {
+				if(Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.X)) {
 					Sys.Snd.PlaySe(SoundMan.WSD_SE08_PAGE02,false);
 					ButtonGuideExec = ButtonGuideExecNo.INIT;
-				} else if(Sys.Pad.IsTrigger(Pads.TRIG)) {
+				} else if(Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.Y)) {
 					Sys.Snd.PlaySe(SoundMan.WSD_SE08_PAGE01,false);
 					MapExec = MapExecNo.INIT;
 				} else {
 					//カーソル変更
 					int add = 0;
-					if(Sys.Pad.IsRepeat(Pads.L1)) {
+					if(Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.L)) {
 						add = -1;
 					}
-					if(Sys.Pad.IsRepeat(Pads.R1)) {
+					if(Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.R)) {
 						add = 1;
 					}
 					if(add != 0) {
@@ -224,7 +224,7 @@ public partial class gmBattle : MonoBehaviour {
 						}
 					}
 					//行動決定
-					if(Sys.Pad.IsTrigger(Pads.CIRCLE)) {
+					if(Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.A)) {
 						for(i = 0;i < SLGUnit.Length;i++) {
 							// Acted player units are ignored here, but NPC and enemy units can
 							// always be picked. Picking one toggles the enemy info panel.
@@ -241,7 +241,7 @@ public partial class gmBattle : MonoBehaviour {
 										SelectUnitSpecialCount = -1;	//解除(攻撃系の固有武器の再判定のため)
 										//攻撃判定
 										SLGUnit[SelectUnitNo].m_AttackUnit = SLGMap.SetUnitAttack(SLGUnit[SelectUnitNo].m_MapX,SLGUnit[SelectUnitNo].m_MapY,SLGUnit[SelectUnitNo].m_Type,ref SLGUnit[SelectUnitNo].m_AttackRange,true,true);
-										SetCommandMenu(SLGUnit[SelectUnitNo].m_AttackUnit ? CommandType.DEFAULT : CommandType.NO_ATTACK);
+										SetCommandMenu(SLGUnit[SelectUnitNo].m_AttackUnit ? CommandType.NORMAL : CommandType.NO_ATTACK);
 										SLGTurn.m_Type = slgTurn.Type.PLAYER_COMMAND;
 										break;
 									} else {
@@ -339,7 +339,7 @@ public partial class gmBattle : MonoBehaviour {
 			if(SelectUnitCommandType != CommandType.MOVE_END) {
 				bool sign;
 				sign = false;
-				if(Sys.Pad.IsRepeat(Pads.LEFT) || Sys.Pad.IsStickRepeat(0)) {
+				if(Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.LEFT) || Sys.Pad.IsStickRepeat(0)) {
 					// The menu cursor wraps over 0 (move), 1 (attack), 2 (stop). With NO_ATTACK,
 					// moving left from 2 skips 1 to land on 0. With MOVE_NORMAL, 0 is skipped
 					// because the unit has already moved.
@@ -357,7 +357,7 @@ public partial class gmBattle : MonoBehaviour {
 					}
 					sign = true;
 				}
-				if(Sys.Pad.IsRepeat(Pads.RIGHT) || Sys.Pad.IsStickRepeat(1)) {
+				if(Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.RIGHT) || Sys.Pad.IsStickRepeat(1)) {
 					SelectUnitCommandCursor = (SelectUnitCommandCursor == 2) ? 0 : SelectUnitCommandCursor+1;
 					//停止中は戦闘を非対応
 					if(SelectUnitCommandType == CommandType.NO_ATTACK) {
@@ -376,7 +376,7 @@ public partial class gmBattle : MonoBehaviour {
 					Sys.Snd.PlaySe(SoundMan.WSD_SE06_MESSAGE02,false);
 				}
 			}
-			if(Sys.Pad.IsTrigger(Pads.CIRCLE)) {
+			if(Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.A)) {
 				Sys.Snd.PlaySe(SoundMan.WSD_SE02_KETTEI,false);
 				switch(SelectUnitCommandCursor) {
 				//移動
@@ -396,7 +396,7 @@ public partial class gmBattle : MonoBehaviour {
 					SLGTurn.m_Type = CheckUnitSpecialExec() ? slgTurn.Type.PLAYER_SPECIAL_COUNTER : slgTurn.Type.PLAYER_SPECIAL;
 					break;
 				}
-			} else if(Sys.Pad.IsTrigger(Pads.CROSS)) {
+			} else if(Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.B)) {
 				Sys.Snd.PlaySe(SoundMan.WSD_SE03_CANCEL,false);
 				switch(SelectUnitCommandType) {
 				case CommandType.MOVE_NORMAL :
@@ -411,7 +411,7 @@ public partial class gmBattle : MonoBehaviour {
 			break;
 		//味方移動選択
 		case slgTurn.Type.PLAYER_MOVE_SELECT :
-			if(Sys.Pad.IsTrigger(Pads.CIRCLE) && SLGMap.CheckUnitMove(MapCursorX,MapCursorY)) {
+			if(Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.A) && SLGMap.CheckUnitMove(MapCursorX,MapCursorY)) {
 				// Confirming the unit's own cell does nothing, so no move is started.
 				if(MapCursorX != SLGUnit[SelectUnitNo].m_MapX || MapCursorY != SLGUnit[SelectUnitNo].m_MapY) {
 					Sys.Snd.PlaySe(SoundMan.WSD_SE02_KETTEI,false);
@@ -422,7 +422,7 @@ public partial class gmBattle : MonoBehaviour {
 					break;
 				}
 			}
-			if(Sys.Pad.IsTrigger(Pads.CROSS)) {
+			if(Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.B)) {
 				Sys.Snd.PlaySe(SoundMan.WSD_SE03_CANCEL,false);
 				SLGTurn.m_Type = slgTurn.Type.PLAYER_SELECT;
 			}
@@ -473,7 +473,7 @@ public partial class gmBattle : MonoBehaviour {
 			break;
 		//味方攻撃選択
 		case slgTurn.Type.PLAYER_ATTACK_SELECT :
-			if(Sys.Pad.IsTrigger(Pads.CIRCLE) && SLGMap.CheckUnitAttack(MapCursorX,MapCursorY)) {
+			if(Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.A) && SLGMap.CheckUnitAttack(MapCursorX,MapCursorY)) {
 				for(i = 0;i < SLGUnit.Length;i++) {
 					if(SLGUnit[i].m_Use && (SLGUnit[i].m_Type == slgUnit.Type.ENEMY || SLGUnit[i].m_Type == slgUnit.Type.CASTLE_E)) {
 						if(SLGUnit[i].m_MapX == MapCursorX && SLGUnit[i].m_MapY == MapCursorY) {
@@ -486,7 +486,7 @@ public partial class gmBattle : MonoBehaviour {
 					}
 				}
 			}
-			if(Sys.Pad.IsTrigger(Pads.CROSS)) {
+			if(Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.B)) {
 				if(SelectUnitCommandType == CommandType.MOVE_NORMAL) {
 					Sys.Snd.PlaySe(SoundMan.WSD_SE03_CANCEL,false);
 					CancelUnitMove();
@@ -719,9 +719,9 @@ public partial class gmBattle : MonoBehaviour {
 				// ScriptFileNoBattle[2].
 				for(i = 0;i < RestartScriptNo.Length;i++) {
 					if(i == 0) {
-						Sys.Wk.ScriptFileNo = RestartScriptNo[i];
+						Sys.Wk.ScriptFileNo = (int)RestartScriptNo[i];
 					} else {
-						Sys.Wk.ScriptFileNoBattle[i-1] = RestartScriptNo[i];
+						Sys.Wk.ScriptFileNoBattle[i-1] = (int)RestartScriptNo[i];
 					}
 				}
 				Sys.Wk.SetGameFlow(Work.GAME_FLOW.ADV);

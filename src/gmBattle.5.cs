@@ -1,5 +1,4 @@
 using UnityEngine;
-using gf;
 
 public partial class gmBattle : MonoBehaviour {
 	private int CheckUnitAttack() {

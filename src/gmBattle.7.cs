@@ -54,13 +54,6 @@ public partial class gmBattle : MonoBehaviour {
 		MOVE_NORMAL,
 		MOVE_END
 	}
-	private enum WinTypeNo {
-		ALL = 0,
-		CASTLE,
-		UNIT1,
-		UNIT2,
-		TURN,
-	}
 	private enum LoseTypeNo {
 		PLAYER = 0,
 		UNIT1,
@@ -145,27 +138,27 @@ public partial class gmBattle : MonoBehaviour {
 				PauseExec = PauseExecNo.LOOP;
 				break;
 			case PauseExecNo.LOOP:
-				if ((Sys.Pad.IsTrigger(Pad.Button.START)) || (Sys.Pad.IsTrigger(Pad.Button.TRIANGLE))) {
+				if ((Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.START)) || (Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.Y))) {
 					// START or TRIANGLE closes the menu as a plain cancel. Cursor 5 matches no
 					// case in the END handling, so nothing is applied.
 					PauseCursor = 5;
 					PauseExec = PauseExecNo.END;
 				} else {
 					bool flag = false;
-					if ((Sys.Pad.IsRepeat(Pad.Button.UP)) || (Sys.Pad.IsStickRepeat(Main.STICK_UP))) {
+					if ((Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.UP)) || (Sys.Pad.IsStickRepeat((int)PadInfo.STICK.UP))) {
 						// The cursor wraps at both ends over 0..PauseCursorMax. TEXT_MENU in OnGUI
 						// has five entries, so PauseCursorMax must stay at most 4.
 						PauseCursor = ((PauseCursor == 0) ? PauseCursorMax : (PauseCursor - 1));
 						flag = true;
 					}
-					if ((Sys.Pad.IsRepeat(Pad.Button.DOWN)) || (Sys.Pad.IsStickRepeat(Main.STICK_DOWN))) {
+					if ((Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.DOWN)) || (Sys.Pad.IsStickRepeat((int)PadInfo.STICK.DOWN))) {
 						PauseCursor = ((PauseCursor == PauseCursorMax) ? 0 : (PauseCursor + 1));
 						flag = true;
 					}
 					if (flag) {
 						Sys.Snd.PlaySe((int)SoundMan.WSD_SE06_MESSAGE02, false);
 					}
-					if (Sys.Pad.IsTrigger(Pad.Button.CROSS)) {
+					if (Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.B)) {
 						Sys.Snd.PlaySe((int)SoundMan.WSD_SE02_KETTEI, false);
 						// Item 3 (return to title) needs a yes/no confirmation. The prompt opens
 						// on "no" (1), so a stray CROSS press does not leave the battle.
@@ -181,7 +174,7 @@ public partial class gmBattle : MonoBehaviour {
 			case PauseExecNo.YESNO:
 			{
 				bool flag2 = false;
-				if ((Sys.Pad.IsRepeat(Pad.Button.LEFT)) || (Sys.Pad.IsStickRepeat(Main.STICK_LEFT))) {
+				if ((Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.LEFT)) || (Sys.Pad.IsStickRepeat((int)PadInfo.STICK.LEFT))) {
 					// LEFT only acts when the cursor is on "no", and RIGHT only when it is on
 					// "yes". The XOR below therefore toggles only when the move changes the
 					// selection.
@@ -189,17 +182,17 @@ public partial class gmBattle : MonoBehaviour {
 						flag2 = true;
 					}
 				}
-				if (((Sys.Pad.IsRepeat(Pad.Button.RIGHT)) || (Sys.Pad.IsStickRepeat(Main.STICK_RIGHT))) && (PauseYesNoCursor == 0)) {
+				if (((Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.RIGHT)) || (Sys.Pad.IsStickRepeat((int)PadInfo.STICK.RIGHT))) && (PauseYesNoCursor == 0)) {
 					flag2 = true;
 				}
 				if (flag2) {
 					Sys.Snd.PlaySe((int)SoundMan.WSD_SE06_MESSAGE02, false);
 					PauseYesNoCursor ^= 1;
 				}
-				if ((Sys.Pad.IsTrigger(Pad.Button.CROSS)) || (Sys.Pad.IsTrigger(Pad.Button.TRIANGLE))) {
+				if ((Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.B)) || (Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.Y))) {
 					// CROSS on "yes" (0) confirms the exit. CROSS on "no" or TRIANGLE returns to
 					// the list with PauseCursor still 3.
-					if (Sys.Pad.IsTrigger(Pad.Button.CROSS)) {
+					if (Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.B)) {
 						Sys.Snd.PlaySe((int)SoundMan.WSD_SE02_KETTEI, false);
 						PauseExec = ((PauseYesNoCursor == 0) ? PauseExecNo.END : PauseExecNo.LOOP);
 					} else {
@@ -284,8 +277,8 @@ public partial class gmBattle : MonoBehaviour {
 				MapExec = MapExecNo.LOOP;
 				break;
 			case MapExecNo.LOOP:
-				if ((Sys.Pad.IsTrigger(Pad.Button.TRIANGLE)) || (Sys.Pad.IsTrigger(Pad.Button.CIRCLE))) {
-					Sys.Snd.PlaySe((int)((Sys.Pad.IsTrigger(Pad.Button.TRIANGLE)) ? SoundMan.WSD_SE03_CANCEL : SoundMan.WSD_SE08_PAGE01), false);
+				if ((Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.Y)) || (Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.A))) {
+					Sys.Snd.PlaySe((int)((Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.Y)) ? SoundMan.WSD_SE03_CANCEL : SoundMan.WSD_SE08_PAGE01), false);
 					B3D.Set3DHide(false);
 					MapExec = MapExecNo.NONE;
 				} break;
@@ -298,8 +291,8 @@ public partial class gmBattle : MonoBehaviour {
 				ButtonGuideExec = ButtonGuideExecNo.LOOP;
 				break;
 			case ButtonGuideExecNo.LOOP:
-				if ((Sys.Pad.IsTrigger(Pad.Button.TRIANGLE)) || (Sys.Pad.IsTrigger(Pad.Button.SQUARE))) {
-					Sys.Snd.PlaySe((int)((Sys.Pad.IsTrigger(Pad.Button.TRIANGLE)) ? SoundMan.WSD_SE03_CANCEL : SoundMan.WSD_SE08_PAGE02), false);
+				if ((Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.Y)) || (Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.X))) {
+					Sys.Snd.PlaySe((int)((Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.Y)) ? SoundMan.WSD_SE03_CANCEL : SoundMan.WSD_SE08_PAGE02), false);
 					ButtonGuideExec = ButtonGuideExecNo.NONE;
 				}
 				break;

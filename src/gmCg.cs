@@ -35,7 +35,7 @@ public class gmCg : MonoBehaviour
     {
         Sys.Snd.StopBgm();
         Sys.Wk.SetGameFlow(Work.GAME_FLOW.SAVE_M);
-        Sys.SetGameFlow(Main.GAME_FLOW.PLAY);
+        Sys.SetGameFlow((int)Main.FLOW.MAIN_MENU);
     }
 
     /// <summary>
@@ -54,7 +54,7 @@ public class gmCg : MonoBehaviour
                 if (m_Fade.CheckEnd()) m_Flow = Flow.LOOP;
                 break;
             case Flow.LOOP:
-                if (Sys.Pad.IsTrigger((uint)Pad.Type.B)) {
+                if (Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.B)) {
                     Sys.Snd.PlaySe(SoundMan.WSD_SE03_CANCEL);
                     m_Fade.SetFadeOut();
                     m_Flow = Flow.FADE_OUT;

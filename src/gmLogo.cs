@@ -52,7 +52,7 @@ public class gmLogo : MonoBehaviour
     private void End()
     {
         Sys.Wk.SetGameFlow(Work.GAME_FLOW.TITLE);
-        Sys.SetGameFlow(Main.GAME_FLOW.MENU);
+        Sys.SetGameFlow((int)Main.FLOW.OPMOVIE);
     }
 
 
@@ -100,7 +100,7 @@ public class gmLogo : MonoBehaviour
                 }
                 break;
             case Flow.LOAD_ERROR2:
-                if (Sys.Pad.IsTrigger((uint)Pad.Type.A)) {
+                if (Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.A)) {
                     m_Flow = Flow.FADE_SET;
                 }
                 break;
@@ -121,7 +121,7 @@ public class gmLogo : MonoBehaviour
                 break;
             case Flow.SOLTERIO_LOOP:
                 m_Wait++;
-                if (Sys.Pad.IsTrigger((uint)Pad.Type.A)) {
+                if (Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.A)) {
                     // Pressing A skips the rest of the 120-frame hold but still fades out.
                     m_Wait = 120;
                 }
@@ -144,7 +144,7 @@ public class gmLogo : MonoBehaviour
                 break;
             case Flow.UNITY_LOOP:
                 m_Wait++;
-                if (Sys.Pad.IsTrigger((uint)Pad.Type.A)) {
+                if (Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.A)) {
                     m_Wait = 120;
                 }
                 if (m_Wait >= 120) {

@@ -78,7 +78,7 @@ public class gmOption : MonoBehaviour {
 		// The settings are copied back before the flow is switched, so the save step and the menu
 		// see the values picked here.
 		Sys.Wk.SetGameFlow(Work.GAME_FLOW.SAVE_O);
-		Sys.SetGameFlow(GameMain.FLOW.MENU);
+		Sys.SetGameFlow((int)Main.FLOW.MAIN_MENU);
 	}
 	
 	//-----------------------------------------------------.
@@ -103,14 +103,14 @@ public class gmOption : MonoBehaviour {
 		case Flow.LOOP:
 			snd = 0;	
 			// 上キー
-			if(Sys.Pad.IsRepeat(PadManager.BTN_UP) || Sys.Pad.IsStickRepeat(PadManager.STICK_UP)) {
+			if(Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.UP) || Sys.Pad.IsStickRepeat((int)PadInfo.STICK.UP)) {
 				if(m_Cursor != 0) {
 					m_Cursor--;
 					snd = 1;
 				}
 			}
 			// 下キー
-			if(Sys.Pad.IsRepeat(PadManager.BTN_DOWN) || Sys.Pad.IsStickRepeat(PadManager.STICK_DOWN)) {
+			if(Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.DOWN) || Sys.Pad.IsStickRepeat((int)PadInfo.STICK.DOWN)) {
 				if(m_Cursor != 8) {
 					m_Cursor++;
 					snd = 1;
@@ -124,13 +124,13 @@ public class gmOption : MonoBehaviour {
 				// Upper bound for the row: volume rows 0..2 step from 0 to 100, rows 3..6 toggle
 				// between 0 and 1. Rows 7 and 8 are the reset and erase actions and hold no value.
 				i = m_Cursor < 3 ? 100 : 1;
-				if(Sys.Pad.IsRepeat(PadManager.BTN_LEFT) || Sys.Pad.IsStickRepeat(PadManager.STICK_LEFT)) {
+				if(Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.LEFT) || Sys.Pad.IsStickRepeat((int)PadInfo.STICK.LEFT)) {
 					if(m_Data[m_Cursor] != 0) {
 						m_Data[m_Cursor]--;
 						snd = 2;
 					}
 				}
-				if(Sys.Pad.IsRepeat(PadManager.BTN_RIGHT) || Sys.Pad.IsStickRepeat(PadManager.STICK_RIGHT)) {
+				if(Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.RIGHT) || Sys.Pad.IsStickRepeat((int)PadInfo.STICK.RIGHT)) {
 					if(m_Data[m_Cursor] != i) {
 						m_Data[m_Cursor]++;
 						snd = 2;
@@ -163,7 +163,7 @@ public class gmOption : MonoBehaviour {
 				}
 			}
 			// はい
-			if(Sys.Pad.IsTrigger(PadManager.BTN_EXE) && (m_Cursor >= 7)) {
+			if(Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.A) && (m_Cursor >= 7)) {
 				Sys.Snd.PlaySe(SoundMan.WSD_SE02_KETTEI);
 				// Row 7 opens the reset-defaults prompt, row 8 the erase-all-data prompt.
 				m_Flow = m_Cursor == 7 ? Flow.YESNO1 : Flow.YESNO2;
@@ -171,7 +171,7 @@ public class gmOption : MonoBehaviour {
 				// changes nothing.
 				m_YesNoCursor = 1;
 			// 戻る
-			} else if(Sys.Pad.IsTrigger(PadManager.BTN_CANCEL)) {
+			} else if(Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.B)) {
 				m_Fade.SetFadeOut();
 				m_Flow = Flow.FADE_OUT;
 			}
@@ -180,12 +180,12 @@ public class gmOption : MonoBehaviour {
 		case Flow.YESNO1:
 		case Flow.YESNO2:
 			snd = 0;
-			if(Sys.Pad.IsRepeat(PadManager.BTN_LEFT) || Sys.Pad.IsStickRepeat(PadManager.STICK_LEFT)) {
+			if(Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.LEFT) || Sys.Pad.IsStickRepeat((int)PadInfo.STICK.LEFT)) {
 				if (m_YesNoCursor != 0) {
 					snd = 1;
 				}
 			}
-			if(Sys.Pad.IsRepeat(PadManager.BTN_RIGHT) || Sys.Pad.IsStickRepeat(PadManager.STICK_RIGHT)) {
+			if(Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.RIGHT) || Sys.Pad.IsStickRepeat((int)PadInfo.STICK.RIGHT)) {
 				if (m_YesNoCursor == 0) {
 					snd = 1;
 				}
@@ -195,11 +195,11 @@ public class gmOption : MonoBehaviour {
 				// Only two choices, so toggling bit 0 flips between yes (0) and no (1).
 				m_YesNoCursor ^= 1;
 			}
-			if(Sys.Pad.IsTrigger(PadManager.BTN_EXE) || Sys.Pad.IsTrigger(PadManager.BTN_CANCEL)) {
+			if(Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.A) || Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.B)) {
 				// Both confirm and cancel reach this block; only confirm with the cursor on "yes"
 				// (0) changes settings, every other path returns to LOOP with the saved settings
 				// untouched.
-				if(Sys.Pad.IsTrigger(PadManager.BTN_EXE)) {
+				if(Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.A)) {
 					Sys.Snd.PlaySe(SoundMan.WSD_SE02_KETTEI);
 					if(m_YesNoCursor == 0) {
 						// Captures the BGM volume before reset so that, if music was muted at 0,
@@ -244,7 +244,7 @@ public class gmOption : MonoBehaviour {
 		case Flow.SAVE:
 			// Stays in SAVE until the save reports WAIT, which keeps input blocked while saving
 			// runs.
-			if(Sys.Wk.GetSaveStatus() ==  Work.SAVE_STATUS.WAIT) {
+			if(Sys.Wk.GetSaveStatus() ==  (int)Work.SAVE_STATUS.WAIT) {
 				m_Flow = Flow.LOOP;
 			}
 				break;

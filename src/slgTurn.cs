@@ -52,7 +52,15 @@ public class slgTurn
         ENEMY_SPECIAL,
         ENEMY_ACTION_END,
         FIRE2,
-        END
+        END,
+        FIRST = PLAYER_SELECT,
+        RESTART = UNIT_SET,
+        PLAYER_ATTACK_INIT = PLAYER_ATTACK,
+        PLAYER_SPECIAL_COUNTER = PLAYER_SPECIAL,
+        NPC_SPECIAL_COUNTER = NPC_SPECIAL,
+        ENEMY_SPECIAL_COUNTER = ENEMY_SPECIAL,
+        FIRE1_INIT = FIRE1,
+        FIRE2_INIT = FIRE2
     }
 
     /// <summary>
