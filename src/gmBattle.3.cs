@@ -326,9 +326,9 @@ public partial class gmBattle : MonoBehaviour {
 						//顧問設定
 						SLGTurn.m_Type = slgTurn.Type.NPC_ACTION_SELECT;
 					} else if(SLGTurn.m_Type == slgTurn.Type.NPC_ACTION_SELECT) {
-						SLGTurn.m_Type = CheckFireExec() ? slgTurn.Type.FIRE2_INIT : slgTurn.Type.FIRE2;
-					} else {
 						SLGTurn.m_Type = CheckFireExec() ? slgTurn.Type.FIRE1_INIT : slgTurn.Type.FIRE1;
+					} else {
+						SLGTurn.m_Type = CheckFireExec() ? slgTurn.Type.FIRE2_INIT : slgTurn.Type.FIRE2;
 					}
 				}
 			}

@@ -446,10 +446,11 @@ public partial class gmBattle : MonoBehaviour {
 	{
 		// SelectUnitSpecialCount starts at -1 and is incremented first, so the first call checks
 		// slot 0. A value of 3 means all slots are used up.
+		// A false return leaves the special step finished.
+		SelectUnitSpecialEnd = true ;
 		if( !SLGUnit[SelectUnitNo].m_Use ) return false ;
 		if( SelectUnitSpecialCount == 3 ) return false ;
 
-		SelectUnitSpecialEnd = false ;
 		EffectNumberModelId = null ;
 		EffectDarkModelId = null ;
 
@@ -463,6 +464,7 @@ public partial class gmBattle : MonoBehaviour {
 			case slgUnit.Special.SOLDIER_UP:
 			case slgUnit.Special.HEAL:
 				B3D.SetCameraPosition( SLGUnit[SelectUnitNo].m_Position.x, SLGUnit[SelectUnitNo].m_Position.y, 1f ) ;
+				SelectUnitSpecialEnd = false ;
 				return true ;
 			}
 			SelectUnitSpecialCount++ ;
