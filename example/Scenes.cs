@@ -24,7 +24,7 @@ public static class Scenes
 			var go = new GameObject("OpMovie");
 			go.SetActive(false);
 			go.AddComponent<GUITexture>();
-			go.AddComponent<OpMovie>().MovTex = new MovieTexture { name = "OpMovie" };
+			go.AddComponent<OpMovie>().MovTex = new MovieTexture { name = "OpMovie", duration = 2f };
 			go.SetActive(true);
 		};
 		Host.Scenes["Title"] = () => Add<gmTitle>("Title", c => c.Bg = Blank("TitleBg"));
@@ -210,9 +210,16 @@ public static class Scenes
 	{
 		var lines = new List<string>();
 		foreach (GUIDraw draw in GUI.Draws) lines.Add(draw.ToString());
+		var areas = new SortedDictionary<string, int>();
 		foreach (GameObject go in Host.Objects) {
 			var r = go.GetComponent<Renderer>();
 			if (r == null || !r.enabled) continue;
+			if (go.GetComponent<Area>() != null) {
+				int n;
+				areas.TryGetValue(go.name, out n);
+				areas[go.name] = n + 1;
+				continue;
+			}
 			Transform root = go.transform;
 			string path = go.name;
 			while (root.parent != null) {
@@ -222,6 +229,7 @@ public static class Scenes
 			Vector3 pos = root.GetComponent<Unit>() != null ? root.position : go.transform.position;
 			lines.Add(string.Format("renderer {0} at {1}", path, pos));
 		}
+		foreach (var area in areas) lines.Add(string.Format("renderer {0} on {1} cells", area.Key, area.Value));
 		return lines;
 	}
 }

@@ -9,7 +9,7 @@ public class JobTests
 	public void BootShowsBothLogosThenTheMovieThenTheTitle()
 	{
 		var p = new Play();
-		p.Run(400);
+		p.Run(420);
 		Assert.Equal(new[] { "scene: Logo", "scene: OpMovie", "scene: Title" }, p.Log.Where(l => l.StartsWith("scene")));
 		// first run: a fresh save is written and its volumes applied
 		Assert.Equal(0x35a1f75, PlayerPrefs.GetInt("CODE"));
@@ -23,8 +23,13 @@ public class JobTests
 	public void ButtonASkipsTheLogos()
 	{
 		var p = new Play();
-		for (int i = 0; i < 40; i++) p.Press("Fire1");
-		Assert.Contains("scene: OpMovie", p.Log);
+		int presses = 0;
+		for (; Host.LoadedScene != "OpMovie" && presses < 200; presses++) p.Press("Fire1");
+		Assert.True(presses < 60);
+		p.Run(10);
+		Assert.Equal("OpMovie", Host.LoadedScene);
+		p.Press("Fire1", 2);	// the movie too
+		Assert.Equal("Title", Host.LoadedScene);
 	}
 
 	[Fact]

@@ -59,7 +59,7 @@ public class RuleTests
 		p.Sys.Wk.Sw.BgmVolume = 0;
 		p.Sys.Wk.Sw.SeVolume = 40;
 		p.Sys.Wk.SaveData();
-		p.Run(400);
+		p.Run(420);
 		Assert.Equal("Title", Host.LoadedScene);
 		Assert.DoesNotContain(p.Log, l => l.Contains("STRM_BGM01_THEME_SHOKU"));
 		p.Press("Fire1", 20);
