@@ -21,7 +21,6 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public override bool Equals(object o) { return o is Object ob ? this == ob : false; }
 		public override int GetHashCode() { return base.GetHashCode(); }
-		public static implicit operator bool(Object o) { return o != null; }
 
 		// Clones a GameObject hierarchy (or the hierarchy of a component) into the scene.
 		public static Object Instantiate(Object original)
@@ -265,9 +264,6 @@ namespace UnityEngine
 				if (value != null) value.children.Add(this);
 			}
 		}
-
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 
 		internal Transform Root { get { return parentTransform == null ? this : parentTransform.Root; } }
 
