@@ -1,7 +1,8 @@
 using System;
+using System.Linq;
 using UnityEngine;
 
-// dotnet run --project example -- [Scene] < script.txt
+// dotnet run --project example -- [Scene [Name=value ...]] < script.txt
 // Each input line: "N [Name[=value] ...]" holds those inputs for N frames; "show" prints what the
 // last frame drew. The run ends with the input.
 public static class Program
@@ -10,7 +11,7 @@ public static class Program
 	{
 		Host.Print = text => Console.WriteLine("{0,6} {1}", Host.FrameCount, text);
 		try {
-			Scenes.Boot(args.Length > 0 ? args[0] : null);
+			Scenes.Boot(args.Length > 0 ? args[0] : null, args.Skip(1).ToArray());
 			string line;
 			while ((line = Console.In.ReadLine()) != null) {
 				line = line.Trim();

@@ -12,8 +12,9 @@ public static class Scenes
 	static readonly Dictionary<string, UnityEngine.Object> assets = new Dictionary<string, UnityEngine.Object>();
 
 	/// <summary>Boots the root object as the game does; with a scene, loads it as the editor
-	/// plays one scene, with Main's flow parked in WAIT.</summary>
-	public static Main Boot(string scene = null)
+	/// plays one scene, with Main's flow parked in WAIT. Each "Name=value" sets that int field
+	/// of Main's Work after Main's Start and before the scene's, as the main menu does.</summary>
+	public static Main Boot(string scene = null, params string[] work)
 	{
 		Host.Reset();
 		assets.Clear();
@@ -68,6 +69,15 @@ public static class Scenes
 		if (scene != null) {
 			main.SetGameFlow((int)Main.FLOW.WAIT);
 			Application.LoadLevel(scene);
+			Action build;
+			Host.Scenes.TryGetValue(scene, out build);
+			Host.Scenes[scene] = () => {
+				foreach (string word in work) {
+					int eq = word.IndexOf('=');
+					typeof(Work).GetField(word.Substring(0, eq)).SetValue(main.Wk, int.Parse(word.Substring(eq + 1), CultureInfo.InvariantCulture));
+				}
+				if (build != null) build();
+			};
 		}
 		return main;
 	}

@@ -63,6 +63,7 @@ public class SoundMan : MonoBehaviour
 	public void OffBgm() { m_BgmOn = false; Bgm.Stop(); }
 	public void OnSe() { m_SeOn = true; }
 	public void OffSe() { m_SeOn = false; Se.Stop(); }
+	public void OnVoice() { m_VoiceOn = true; }
 	public void OffVoice() { m_VoiceOn = false; Voice.Stop(); }
 
 	// 0..1

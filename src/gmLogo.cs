@@ -183,7 +183,7 @@ public class gmLogo : MonoBehaviour
                 break;
             case VolumeType.VOICE:
                 if (volume == 0) Sys.Snd.OffVoice();
-                else Sys.Snd.OnSe();
+                else Sys.Snd.OnVoice();
                 Sys.Snd.SetVolumeVoice(temp);
                 break;
         }

@@ -292,7 +292,7 @@ public class gmOption : MonoBehaviour {
 			if (volume == 0) {
 				Sys.Snd.OffVoice();
 			} else {
-				Sys.Snd.OnSe();
+				Sys.Snd.OnVoice();
 			}
 			Sys.Snd.SetVolumeVoice(volf);
 			break;

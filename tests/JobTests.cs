@@ -38,7 +38,10 @@ public class JobTests
 		var p = new Play("Option").Run(20);
 		p.Press("Horizontal2=1");
 		Assert.Equal(0.76f, p.Sys.Snd.Bgm.volume, 3);
-		for (int i = 0; i < 4; i++) p.Press("Vertical2=-1");
+		// the voice down to 0 and back to 1 plays again
+		p.Press("Vertical2=-1").Press("Vertical2=-1").Run(300, "Horizontal2=-1").Press("Horizontal2=1");
+		Assert.Equal("sound: play CRI_RAISICUESHEET_CRT_KOT on VOICE volume 0.01", p.Log.Last(l => l.Contains("VOICE")));
+		for (int i = 0; i < 2; i++) p.Press("Vertical2=-1");
 		p.Press("Horizontal2=-1");
 		Assert.Contains("DataOn2", p.Textures);	// battle animation off
 		Assert.Equal("sound: play WSD_SE06_MESSAGE02 on SE volume 1.00", p.Log.Last());
