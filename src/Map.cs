@@ -63,6 +63,8 @@ public class Map : MonoBehaviour
 		if (frm > 1f)
 		{
 			ConvertFieldPos2WorldPos(ref MapPosTrg, fx, fy);
+			MapFieldPos.x = fx;
+			MapFieldPos.y = fy;
 			// The counter is frm * 30 but Update counts it down by seconds, e.g. frm 2 gives 60 s
 			// of easing.
 			MapPosFrm = frm * 30f;

@@ -39,9 +39,9 @@ public partial class slgMap
             }
         }
 
-        for (int x = 0; x < m_SizeX; x++)
+        for (int x = 0; x < m_SizeY; x++)
         {
-            for (int y = 0; y < m_SizeY; y++)
+            for (int y = 0; y < m_SizeX; y++)
             {
                 // The stage tables hold terrain codes starting at 1. Subtracting 1 gives the
                 // 0-based index used by AttrMove, AttrMoveRate and AttrDefense, so a 0 in a table

@@ -64,6 +64,13 @@ public class RuleTests
 		Assert.DoesNotContain(p.Log, l => l.Contains("STRM_BGM01_THEME_SHOKU"));
 		p.Press("Fire1", 20);
 		Assert.Contains("sound: play WSD_SE01_START on SE volume 0.40", p.Log);
+		// effects at 0 stay off when the voice above 0 is applied after them
+		p = new Play();
+		p.Sys.Wk.InitSaveWork();
+		p.Sys.Wk.Sw.SeVolume = 0;
+		p.Sys.Wk.SaveData();
+		p.Run(420).Press("Fire1", 20);
+		Assert.DoesNotContain(p.Log, l => l.Contains("WSD_SE01_START"));
 	}
 
 	[Fact]
