@@ -21,7 +21,7 @@ public class GameMain : MonoBehaviour
 
 	private void Update()
 	{
-		if (Sys.Pad.IsTrigger(1U))
+		if (Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.A))
 		{
 			// Adds a row of effect units with ChrNo 97 to 104, skipping 103, on the same tiles as
 			// the units.
@@ -34,14 +34,14 @@ public class GameMain : MonoBehaviour
 			B3D.CreateUnit(104, PieceToField(6f), PieceToField(0f), 0, false, 3);
 		}
 
-		if (Sys.Pad.IsTrigger(2U))
+		if (Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.B))
 		{
-			Sys.Snd.PlayBgm((int)SoundMan.STRM_BGM01_THEME_SHOKU, true);
+			Sys.Snd.PlayBgm(SoundMan.STRM_BGM01_THEME_SHOKU, true);
 		}
 
 		// Each diagonal moves the cursor by one field unit per frame on both axes, clamped to 0 ..
 		// FieldSize * 16 - 1, e.g. 0 to 319 for 20 tiles.
-		if (Sys.Pad.IsHold(256U))
+		if (Sys.Pad.IsHold((uint)PadInfo.BUTTON.UP))
 		{
 			CurY -= 1f;
 			if (CurY < 0f)
@@ -56,7 +56,7 @@ public class GameMain : MonoBehaviour
 			}
 		}
 
-		if (Sys.Pad.IsHold(1024U))
+		if (Sys.Pad.IsHold((uint)PadInfo.BUTTON.RIGHT))
 		{
 			CurY -= 1f;
 			if (CurY < 0f)
@@ -71,7 +71,7 @@ public class GameMain : MonoBehaviour
 			}
 		}
 
-		if (Sys.Pad.IsHold(512U))
+		if (Sys.Pad.IsHold((uint)PadInfo.BUTTON.DOWN))
 		{
 			CurY += 1f;
 			if (CurY > FieldSize * 16f - 1f)
@@ -86,7 +86,7 @@ public class GameMain : MonoBehaviour
 			}
 		}
 
-		if (Sys.Pad.IsHold(2048U))
+		if (Sys.Pad.IsHold((uint)PadInfo.BUTTON.LEFT))
 		{
 			CurY += 1f;
 			if (CurY > FieldSize * 16f - 1f)

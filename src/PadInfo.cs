@@ -70,8 +70,7 @@ public class PadInfo {
 	//--------------------------------------------
 	public void InitPadRepeat()
 	{
-		// The count of 10 must match BUTTON_IDX.MAX and the RepCnt/RepNum sizes.
-		for(int i = 0; i < 10; i++ )
+		for(int i = 0; i < (int)BUTTON_IDX.MAX; i++ )
 		{
 			RepCnt[i] = 1.0f;
 			RepNum[i] = 0.0f;
@@ -194,25 +193,23 @@ public class PadInfo {
 		if(!IsHold((uint)BUTTON.UP) && !IsHold((uint)BUTTON.DOWN) && !IsHold((uint)BUTTON.RIGHT) && !IsHold((uint)BUTTON.LEFT))
 		{
 			int		i;
-			float xx = GetStickX();
-			float yy = GetStickY();
-			stick = new Vector2(xx, yy);
+			stick = new Vector2(GetStickX(), GetStickY());
 		
 			for(i = 0; i < (int)STICK.MAX; i++)
 			{
-				bool	flag = false;
+				bool	push = false;
 
 				switch(i)
 				{
 				// 0.3 is the dead zone. Smaller deflections count as released and reset the
 				// counters.
-				case (int)STICK.UP:		if(stick.y >= 0.3f) { flag = true; } break;
-				case (int)STICK.DOWN:	if(stick.y <= -0.3f) { flag = true; } break;
-				case (int)STICK.RIGHT:	if(stick.x >= 0.3f) { flag = true; } break;
-				case (int)STICK.LEFT:	if(stick.x <= -0.3f) { flag = true; } break;
+				case (int)STICK.UP:		if(stick.y >= 0.3f) { push = true; } break;
+				case (int)STICK.DOWN:	if(stick.y <= -0.3f) { push = true; } break;
+				case (int)STICK.RIGHT:	if(stick.x >= 0.3f) { push = true; } break;
+				case (int)STICK.LEFT:	if(stick.x <= -0.3f) { push = true; } break;
 				}
 			
-				if(flag)
+				if(push)
 				{
 					StickCnt[i]--;
 					if(StickCnt[i] <= 0)
@@ -254,8 +251,8 @@ public class PadInfo {
 	private uint PadTrigger;		//押されました					- 今回押された値だけ立つ
 	private uint PadHold;			//押してます					- 毎回フルで立つ
 	public float  PadTime;
-	float[]	RepCnt = new float[10];	//リピート計測：カウンタ
-	float[]	RepNum = new float[10];	//リピート計測：カウント
+	float[]	RepCnt = new float[(int)BUTTON_IDX.MAX];	//リピート計測：カウンタ
+	float[]	RepNum = new float[(int)BUTTON_IDX.MAX];	//リピート計測：カウント
 	private float RepStartTime     = 12.0f   ;   //初回までの時間
 	private float  RepTime    = (4.0f )   ;   //繰り返し間隔１
 	float	RepTime2	= (2.0f)    ;   //繰り返し間隔２

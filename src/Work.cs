@@ -138,19 +138,19 @@ public class Work
 	public void SaveData()		//クリアデータセーブ
 	{
 		PlayerPrefs.SetInt("CODE", SaveCode);
-		PlayerPrefs.SetInt("BL", (int)Sw.BattleLevel);
+		PlayerPrefs.SetInt("BL", Sw.BattleLevel);
 		for(int i = 0; i < (int)SELECT.MAX; i++)
 		{
 			string key = string.Format("UNL{0:d}",i);
-			PlayerPrefs.SetInt(key, (int)Sw.Unlock[i]);
+			PlayerPrefs.SetInt(key, Sw.Unlock[i]);
 		}
-		PlayerPrefs.SetInt("BV", (int)Sw.BgmVolume);
-		PlayerPrefs.SetInt("SV", (int)Sw.SeVolume);
-		PlayerPrefs.SetInt("VV", (int)Sw.VoiceVolume);
-		PlayerPrefs.SetInt("MS", (int)Sw.MessageSpeed);
-		PlayerPrefs.SetInt("BA", (int)Sw.BattleAnime);
-		PlayerPrefs.SetInt("BE", (int)Sw.BattleEffect);
-		PlayerPrefs.SetInt("BS", (int)Sw.BattleSpeed);
+		PlayerPrefs.SetInt("BV", Sw.BgmVolume);
+		PlayerPrefs.SetInt("SV", Sw.SeVolume);
+		PlayerPrefs.SetInt("VV", Sw.VoiceVolume);
+		PlayerPrefs.SetInt("MS", Sw.MessageSpeed);
+		PlayerPrefs.SetInt("BA", Sw.BattleAnime);
+		PlayerPrefs.SetInt("BE", Sw.BattleEffect);
+		PlayerPrefs.SetInt("BS", Sw.BattleSpeed);
 		CheckSum = MakeSum();
 		PlayerPrefs.SetInt("SUM", CheckSum);
 

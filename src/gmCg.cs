@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Runtime.Serialization.Formatters.Binary;
 
 public class gmCg : MonoBehaviour
 {
@@ -76,7 +75,7 @@ public class gmCg : MonoBehaviour
         // those base units.
         GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(Screen.width / baseWidth, Screen.height / baseHeight, 1));
 
-        GUI.DrawTexture(new Rect(0, 0, 960, 544), Bg);
+        GUI.DrawTexture(new Rect(0, 0, baseWidth, baseHeight), Bg);
         // Drawn after the picture so the black fade covers it.
         m_Fade.Exec();
     }

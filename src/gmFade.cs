@@ -58,7 +58,7 @@ public class gmFade
             m_Count++;
             // A fade-out rises 1/8, 2/8 and so on up to 1; a fade-in falls 7/8, 6/8 and so on down
             // to 0.
-            m_Alpha = (m_Type != 0 ? ((float)m_Count * 1.0f/ 8.0f) : (1.0f - (float)m_Count * 1.0f / 8.0f));
+            m_Alpha = (m_Type != 0 ? (m_Count / 8.0f) : (1.0f - m_Count / 8.0f));
             if (m_Count == 8) {
                 // Snaps to the exact end value so an alpha of 0 skips drawing after a fade-in,
                 // while a fade-out stays black.
@@ -70,9 +70,8 @@ public class gmFade
         if (m_Alpha != 0) {
             GUI.color = new Color(0, 0, 0, m_Alpha);
             GUI.DrawTexture(new Rect(0, 0, baseWidth, baseHeight), m_Texture);
-            Color tmp = GUI.color;
             // Sets alpha back to 1 so later GUI draws are not tinted by the fade.
-            GUI.color = new Color(tmp.r, GUI.color.g, GUI.color.b, 1);
+            GUI.color = new Color(GUI.color.r, GUI.color.g, GUI.color.b, 1);
         }
     }
 }

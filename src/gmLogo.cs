@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Runtime.Serialization.Formatters.Binary;
 
 public class gmLogo : MonoBehaviour
 {
@@ -168,23 +167,23 @@ public class gmLogo : MonoBehaviour
     /// </summary>
     private void SetVolume(VolumeType type, int volume)
     {
-        float temp = 0.01f * volume;
+        float rate = 0.01f * volume;
 
         switch (type) {
             case VolumeType.BGM:
                 if (volume == 0) Sys.Snd.OffBgm();
                 else Sys.Snd.OnBgm();
-                Sys.Snd.SetVolumeBgm(temp);
+                Sys.Snd.SetVolumeBgm(rate);
                 break;
             case VolumeType.SE:
                 if (volume == 0) Sys.Snd.OffSe();
                 else Sys.Snd.OnSe();
-                Sys.Snd.SetVolumeSe(temp);
+                Sys.Snd.SetVolumeSe(rate);
                 break;
             case VolumeType.VOICE:
                 if (volume == 0) Sys.Snd.OffVoice();
                 else Sys.Snd.OnVoice();
-                Sys.Snd.SetVolumeVoice(temp);
+                Sys.Snd.SetVolumeVoice(rate);
                 break;
         }
     }
@@ -222,7 +221,7 @@ public class gmLogo : MonoBehaviour
         // The range checks depend on the enum order: each logo stays drawn through its fade-in,
         // hold and fade-out.
         if (m_Flow >= Flow.SOLTERIO_IN && m_Flow <= Flow.SOLTERIO_OUT) {
-            GUI.DrawTexture(new Rect(0, 0, 960, 544), Logo[0]);
+            GUI.DrawTexture(new Rect(0, 0, baseWidth, baseHeight), Logo[0]);
         }
         if (m_Flow >= Flow.UNITY_IN && m_Flow <= Flow.UNITY_OUT) {
             // A plain white background drawn behind the second logo.

@@ -207,12 +207,12 @@ public class gmOption : MonoBehaviour {
 						data_old = Sys.Wk.Sw.BgmVolume;
 						if (m_Flow == Flow.YESNO1) {
 							// 初期設定に戻す
-							Sys.Wk.Sw.BgmVolume = 75;
-							Sys.Wk.Sw.SeVolume = 75;
-							Sys.Wk.Sw.VoiceVolume = 100;
-							Sys.Wk.Sw.MessageSpeed = 0;
-							Sys.Wk.Sw.BattleAnime = 1;
-							Sys.Wk.Sw.BattleEffect = 1;
+							Sys.Wk.Sw.BgmVolume = (int)Work.DEFAULT.BGM_VOLUME;
+							Sys.Wk.Sw.SeVolume = (int)Work.DEFAULT.SE_VOLUME;
+							Sys.Wk.Sw.VoiceVolume = (int)Work.DEFAULT.VOICE_VOLUME;
+							Sys.Wk.Sw.MessageSpeed = (int)Work.MESSAGE_SPEED.NORMAL;
+							Sys.Wk.Sw.BattleAnime = (int)Work.DEFAULT.BATTLE_ANIME;
+							Sys.Wk.Sw.BattleEffect = (int)Work.DEFAULT.BATTLE_EFFECT;
 							Sys.Wk.Sw.BattleSpeed = 0;
 						} else {
 							// 全データを初期化します。よろしいですか？
@@ -307,7 +307,7 @@ public class gmOption : MonoBehaviour {
 		// doubles every rect.
 		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(Screen.width/baseWidth, Screen.height/baseHeight, 1f));
 
-		GUI.DrawTexture(new Rect(0,0, 960, 544), Bg);
+		GUI.DrawTexture(new Rect(0,0, baseWidth, baseHeight), Bg);
 		GUI.DrawTexture(new Rect(282,7+50*m_Cursor, 441, 50), Cursor);
 		
 		for(int i=0; i<9; i++) {
@@ -342,7 +342,7 @@ public class gmOption : MonoBehaviour {
 		if((m_Flow == Flow.YESNO1) || (m_Flow == Flow.YESNO2)) {
 
 			GUI.color = new Color(0f, 0f, 0f, 0.5f);
-			GUI.DrawTexture(new Rect(0,0, 960, 544), m_BgTexture);
+			GUI.DrawTexture(new Rect(0,0, baseWidth, baseHeight), m_BgTexture);
 
 			GUI.color = new Color(1f, 1f, 1f, 1f);
 			GUI.DrawTexture(new Rect(255, 230, 449, 84), Window[0]);

@@ -50,7 +50,7 @@ public class gmTitle : MonoBehaviour
 		Sys.Wk.SetGameFlow( Work.GAME_FLOW.TITLE );
 
 		// The theme loops until End stops it; the title never stops it anywhere else.
-		Sys.Snd.PlayBgm( (int)SoundMan.STRM_BGM01_THEME_SHOKU, true );
+		Sys.Snd.PlayBgm( SoundMan.STRM_BGM01_THEME_SHOKU, true );
 	}
 
 
@@ -66,7 +66,7 @@ public class gmTitle : MonoBehaviour
 		// To do the game flow.
 		Sys.Wk.SetGameFlow( Work.GAME_FLOW.MAIN_MENU );
 		// To switch the Scene.
-		Sys.SetGameFlow(3);
+		Sys.SetGameFlow((int)Main.FLOW.MAIN_MENU);
 	}
 
 
@@ -101,15 +101,15 @@ public class gmTitle : MonoBehaviour
 
 		case Flow.LOOP:
 			// Process when key is pressed.
-			if( (Sys.Pad.IsTrigger(1u)) ||
-				(Sys.Pad.IsTrigger(2u)) ||
-					(Sys.Pad.IsTrigger(4u)) ||
-					(Sys.Pad.IsTrigger(8u)) ||
-					(Sys.Pad.IsTrigger(32u)) ||
-					(Sys.Pad.IsTrigger(16u)) ||
-					(Sys.Pad.IsTrigger(8192u)) ) {
+			if( (Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.A)) ||
+				(Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.B)) ||
+					(Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.X)) ||
+					(Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.Y)) ||
+					(Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.L)) ||
+					(Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.R)) ||
+					(Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.START)) ) {
 				// SE reproduction.
-				Sys.Snd.PlaySe( (int)SoundMan.WSD_SE01_START, false );
+				Sys.Snd.PlaySe( SoundMan.WSD_SE01_START, false );
 
 				// To start the fade out.
 				m_Fade.SetFadeOut();
@@ -149,7 +149,7 @@ public class gmTitle : MonoBehaviour
 
 
 		// Title display.
-		GUI.DrawTexture( new Rect( 0, 0, 960, 544 ), Bg );
+		GUI.DrawTexture( new Rect( 0, 0, baseWidth, baseHeight ), Bg );
 
 
 		// Fade display.
