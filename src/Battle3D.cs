@@ -490,187 +490,187 @@ public class Battle3D : MonoBehaviour
 	public Battle3D()
 	{
 		// Each entry is (texture or control code, frames, flip). Up and down reuse the left and
-		// right textures with flip 1. The final code 100 loops the sequence.
+		// right textures with flip 1. The final LOOP code repeats the sequence.
 		UnitAnim[(int)UNIT_ANIM_TYPE.IDLE_U] = new UnitAnim3D[4] {
-			new UnitAnim3D(3, 4f, 1),
-			new UnitAnim3D(4, 4f, 1),
-			new UnitAnim3D(5, 4f, 1),
-			new UnitAnim3D(100, 0f, 1)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.B_IDL1, 4f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.B_IDL2, 4f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.B_IDL3, 4f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.LOOP, 0f, 1)
 		};
 		UnitAnim[(int)UNIT_ANIM_TYPE.IDLE_R] = new UnitAnim3D[4] {
-			new UnitAnim3D(9, 4f, 0),
-			new UnitAnim3D(10, 4f, 0),
-			new UnitAnim3D(11, 4f, 0),
-			new UnitAnim3D(100, 0f, 0)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.F_IDL1, 4f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.F_IDL2, 4f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.F_IDL3, 4f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.LOOP, 0f, 0)
 		};
 		UnitAnim[(int)UNIT_ANIM_TYPE.IDLE_D] = new UnitAnim3D[4] {
-			new UnitAnim3D(9, 4f, 1),
-			new UnitAnim3D(10, 4f, 1),
-			new UnitAnim3D(11, 4f, 1),
-			new UnitAnim3D(100, 0f, 1)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.F_IDL1, 4f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.F_IDL2, 4f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.F_IDL3, 4f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.LOOP, 0f, 1)
 		};
 		UnitAnim[(int)UNIT_ANIM_TYPE.IDLE_L] = new UnitAnim3D[4] {
-			new UnitAnim3D(3, 4f, 0),
-			new UnitAnim3D(4, 4f, 0),
-			new UnitAnim3D(5, 4f, 0),
-			new UnitAnim3D(100, 0f, 0)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.B_IDL1, 4f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.B_IDL2, 4f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.B_IDL3, 4f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.LOOP, 0f, 0)
 		};
-		// Attack sequences end in code 101, so they return to the idle pose for the current Dir
+		// Attack sequences end in IDLE, so they return to the idle pose for the current Dir
 		// instead of repeating.
 		UnitAnim[(int)UNIT_ANIM_TYPE.ATK_U] = new UnitAnim3D[4] {
-			new UnitAnim3D(0, 4f, 1),
-			new UnitAnim3D(1, 4f, 1),
-			new UnitAnim3D(2, 4f, 1),
-			new UnitAnim3D(101, 0f, 1)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.B_ATK1, 4f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.B_ATK2, 4f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.B_ATK3, 4f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.IDLE, 0f, 1)
 		};
 		UnitAnim[(int)UNIT_ANIM_TYPE.ATK_R] = new UnitAnim3D[4] {
-			new UnitAnim3D(6, 4f, 0),
-			new UnitAnim3D(7, 4f, 0),
-			new UnitAnim3D(8, 4f, 0),
-			new UnitAnim3D(101, 0f, 0)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.F_ATK1, 4f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.F_ATK2, 4f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.F_ATK3, 4f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.IDLE, 0f, 0)
 		};
 		UnitAnim[(int)UNIT_ANIM_TYPE.ATK_D] = new UnitAnim3D[4] {
-			new UnitAnim3D(6, 4f, 1),
-			new UnitAnim3D(7, 4f, 1),
-			new UnitAnim3D(8, 4f, 1),
-			new UnitAnim3D(101, 0f, 1)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.F_ATK1, 4f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.F_ATK2, 4f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.F_ATK3, 4f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.IDLE, 0f, 1)
 		};
 		UnitAnim[(int)UNIT_ANIM_TYPE.ATK_L] = new UnitAnim3D[4] {
-			new UnitAnim3D(0, 4f, 0),
-			new UnitAnim3D(1, 4f, 0),
-			new UnitAnim3D(2, 4f, 0),
-			new UnitAnim3D(101, 0f, 0)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.B_ATK1, 4f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.B_ATK2, 4f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.B_ATK3, 4f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.IDLE, 0f, 0)
 		};
 		UnitAnim[(int)UNIT_ANIM_TYPE.FUNE_U] = new UnitAnim3D[2] {
-			new UnitAnim3D(0, 4f, 1),
-			new UnitAnim3D(100, 0f, 1)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.HB_IDL, 4f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.LOOP, 0f, 1)
 		};
 		UnitAnim[(int)UNIT_ANIM_TYPE.FUNE_R] = new UnitAnim3D[2] {
-			new UnitAnim3D(1, 4f, 0),
-			new UnitAnim3D(100, 0f, 0)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.HF_IDL, 4f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.LOOP, 0f, 0)
 		};
 		UnitAnim[(int)UNIT_ANIM_TYPE.FUNE_D] = new UnitAnim3D[2] {
-			new UnitAnim3D(1, 4f, 1),
-			new UnitAnim3D(100, 0f, 1)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.HF_IDL, 4f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.LOOP, 0f, 1)
 		};
 		UnitAnim[(int)UNIT_ANIM_TYPE.FUNE_L] = new UnitAnim3D[2] {
-			new UnitAnim3D(0, 4f, 0),
-			new UnitAnim3D(100, 0f, 0)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.HB_IDL, 4f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.LOOP, 0f, 0)
 		};
 		UnitAnim[(int)UNIT_ANIM_TYPE.MAP_FIRE] = new UnitAnim3D[5] {
-			new UnitAnim3D(0, 2f, 0),
-			new UnitAnim3D(1, 2f, 0),
-			new UnitAnim3D(2, 2f, 0),
-			new UnitAnim3D(3, 2f, 0),
-			new UnitAnim3D(100, 0f, 0)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM0, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM1, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM2, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM3, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.LOOP, 0f, 0)
 		};
-		// The entry after the 100 code is never reached, because the loop resets AnimSeqNo to 0
+		// The entry after LOOP is never reached, because the loop resets AnimSeqNo to 0
 		// first.
 		UnitAnim[(int)UNIT_ANIM_TYPE.SPELL] = new UnitAnim3D[8] {
-			new UnitAnim3D(0, 2f, 0),
-			new UnitAnim3D(1, 2f, 0),
-			new UnitAnim3D(2, 2f, 0),
-			new UnitAnim3D(3, 2f, 0),
-			new UnitAnim3D(4, 2f, 0),
-			new UnitAnim3D(5, 2f, 0),
-			new UnitAnim3D(100, 0f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM0, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM1, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM2, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM3, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM4, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM5, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.LOOP, 0f, 0),
 			default(UnitAnim3D)
 		};
 		UnitAnim[(int)UNIT_ANIM_TYPE.FIRE] = new UnitAnim3D[5] {
-			new UnitAnim3D(0, 2f, 0),
-			new UnitAnim3D(1, 2f, 0),
-			new UnitAnim3D(2, 2f, 0), 
-			new UnitAnim3D(3, 2f, 0),
-			new UnitAnim3D(100, 0f, 0)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM0, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM1, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM2, 2f, 0), 
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM3, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.LOOP, 0f, 0)
 		};
 		UnitAnim[(int)UNIT_ANIM_TYPE.ARROW_U] = new UnitAnim3D[2] {
-			new UnitAnim3D(0, 10f, 1),
-			new UnitAnim3D(100, 0f, 1)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM0, 10f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.LOOP, 0f, 1)
 		};
 		UnitAnim[(int)UNIT_ANIM_TYPE.ARROW_R] = new UnitAnim3D[2] {
-			new UnitAnim3D(1, 10f, 0),
-			new UnitAnim3D(100, 0f, 0)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM1, 10f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.LOOP, 0f, 0)
 		};
 		UnitAnim[(int)UNIT_ANIM_TYPE.ARROW_D] = new UnitAnim3D[2] {
-			new UnitAnim3D(1, 10f, 1),
-			new UnitAnim3D(100, 0f, 1)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM1, 10f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.LOOP, 0f, 1)
 		};
 		UnitAnim[(int)UNIT_ANIM_TYPE.ARROW_L] = new UnitAnim3D[2] {
-			new UnitAnim3D(0, 10f, 0),
-			new UnitAnim3D(100, 0f, 0)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM0, 10f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.LOOP, 0f, 0)
 		};
-		// Effect sequences end in 104, which marks the unit for deletion once it has played.
+		// Effect sequences end in DEL, which marks the unit for deletion once it has played.
 		UnitAnim[(int)UNIT_ANIM_TYPE.SWORD] = new UnitAnim3D[7] {
-			new UnitAnim3D(0, 2f, 0),
-			new UnitAnim3D(1, 2f, 0),
-			new UnitAnim3D(2, 2f, 0),
-			new UnitAnim3D(3, 2f, 0),
-			new UnitAnim3D(4, 2f, 0),
-			new UnitAnim3D(5, 2f, 0),
-			new UnitAnim3D(104, 0f, 0)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM0, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM1, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM2, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM3, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM4, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM5, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.DEL, 0f, 0)
 		};
 		UnitAnim[(int)UNIT_ANIM_TYPE.LANCE_U] = new UnitAnim3D[8] {
-			new UnitAnim3D(0, 2f, 1),
-			new UnitAnim3D(1, 2f, 1),
-			new UnitAnim3D(2, 2f, 1),
-			new UnitAnim3D(3, 2f, 1),
-			new UnitAnim3D(4, 2f, 1),
-			new UnitAnim3D(5, 2f, 1),
-			new UnitAnim3D(6, 2f, 1),
-			new UnitAnim3D(104, 0f, 1)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM0, 2f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM1, 2f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM2, 2f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM3, 2f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM4, 2f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM5, 2f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM6, 2f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.DEL, 0f, 1)
 		};
 		UnitAnim[(int)UNIT_ANIM_TYPE.LANCE_R] = new UnitAnim3D[8] {
-			new UnitAnim3D(7, 2f, 0),
-			new UnitAnim3D(8, 2f, 0),
-			new UnitAnim3D(9, 2f, 0),
-			new UnitAnim3D(10, 2f, 0),
-			new UnitAnim3D(11, 2f, 0),
-			new UnitAnim3D(12, 2f, 0),
-			new UnitAnim3D(13, 2f, 0),
-			new UnitAnim3D(104, 0f, 0)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM7, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM8, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM9, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM10, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM11, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM12, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM13, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.DEL, 0f, 0)
 		};
 		UnitAnim[(int)UNIT_ANIM_TYPE.LANCE_D] = new UnitAnim3D[8] {
-			new UnitAnim3D(7, 2f, 1),
-			new UnitAnim3D(8, 2f, 1),
-			new UnitAnim3D(9, 2f, 1),
-			new UnitAnim3D(10, 2f, 1),
-			new UnitAnim3D(11, 2f, 1),
-			new UnitAnim3D(12, 2f, 1),
-			new UnitAnim3D(13, 2f, 1),
-			new UnitAnim3D(104, 0f, 1)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM7, 2f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM8, 2f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM9, 2f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM10, 2f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM11, 2f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM12, 2f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM13, 2f, 1),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.DEL, 0f, 1)
 		};
 		UnitAnim[(int)UNIT_ANIM_TYPE.LANCE_L] = new UnitAnim3D[8] {
-			new UnitAnim3D(0, 2f, 0),
-			new UnitAnim3D(1, 2f, 0),
-			new UnitAnim3D(2, 2f, 0),
-			new UnitAnim3D(3, 2f, 0),
-			new UnitAnim3D(4, 2f, 0),
-			new UnitAnim3D(5, 2f, 0),
-			new UnitAnim3D(6, 2f, 0),
-			new UnitAnim3D(104, 0f, 0)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM0, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM1, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM2, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM3, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM4, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM5, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM6, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.DEL, 0f, 0)
 		};
 		UnitAnim[(int)UNIT_ANIM_TYPE.POISON] = new UnitAnim3D[8] {
-			new UnitAnim3D(0, 2f, 0),
-			new UnitAnim3D(1, 2f, 0),
-			new UnitAnim3D(2, 2f, 0),
-			new UnitAnim3D(3, 2f, 0),
-			new UnitAnim3D(4, 2f, 0),
-			new UnitAnim3D(5, 2f, 0),
-			new UnitAnim3D(6, 2f, 0),
-			new UnitAnim3D(104, 0f, 0)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM0, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM1, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM2, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM3, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM4, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM5, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM6, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.DEL, 0f, 0)
 		};
 		UnitAnim[(int)UNIT_ANIM_TYPE.RECOVER] = new UnitAnim3D[7] {
-			new UnitAnim3D(0, 2f, 0),
-			new UnitAnim3D(1, 2f, 0),
-			new UnitAnim3D(2, 2f, 0),
-			new UnitAnim3D(3, 2f, 0),
-			new UnitAnim3D(4, 2f, 0),
-			new UnitAnim3D(5, 2f, 0),
-			new UnitAnim3D(104, 0f, 0)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM0, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM1, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM2, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM3, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM4, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM5, 2f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.DEL, 0f, 0)
 		};
 		UnitAnim[(int)UNIT_ANIM_TYPE.DAMAGE] = new UnitAnim3D[2] {
-			new UnitAnim3D(0, 30f, 0),
-			new UnitAnim3D(104, 0f, 0)
+			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM0, 30f, 0),
+			new UnitAnim3D((int)UNIT_ANIM_PTN.DEL, 0f, 0)
 		};
 	}
 
@@ -745,7 +745,7 @@ public class Battle3D : MonoBehaviour
 		// マップオブジェクトを設定
 		GameObject obj;
 		// no indexes MapPrefabs. MapPref is not used here.
-		obj = Instantiate((Object)Resources.Load(MapPrefabs[no])) as GameObject;
+		obj = Instantiate(Resources.Load(MapPrefabs[no])) as GameObject;
 		MapObj = obj.GetComponent<Map>();
 		MapObj.Init(fs);
 
@@ -966,15 +966,15 @@ public class Battle3D : MonoBehaviour
 		// faces down.
 		if(Mathf.Abs(fy) >= Mathf.Abs(fx)) {
 			if(fy > 0) {
-				ut.Dir = 2;
+				ut.Dir = (int)UNIT_DIR.D;
 			} else {
-				ut.Dir = 0;
+				ut.Dir = (int)UNIT_DIR.U;
 			}
 		} else {
 			if(fx < 0) {
-				ut.Dir = 3;
+				ut.Dir = (int)UNIT_DIR.L;
 			} else {
-				ut.Dir = 1;
+				ut.Dir = (int)UNIT_DIR.R;
 			}
 		}
 		// The animation is restarted only when the facing changes, so steady movement does not
@@ -997,11 +997,11 @@ public class Battle3D : MonoBehaviour
 	 */
 	public void SetUnitAttackAnimation(Unit ut)
 	{
-		// 92 is TOUGAI_F, the last character model. Ships and effects have no attack sequence.
-		if(ut.ChrNo <= 92) {
-			// 4 is ATK_U, so this picks ATK_U to ATK_L from the facing. For example, Dir 5 (DR)
-			// gives 4 + 1, which is ATK_R.
-			ut.AnimNo = 4 + ut.Dir % 4;
+		// TOUGAI_F is the last character model. Ships and effects have no attack sequence.
+		if(ut.ChrNo <= (int)UNIT_MDL.TOUGAI_F) {
+			// This picks ATK_U to ATK_L from the facing. For example, Dir 5 (DR) gives ATK_U + 1,
+			// which is ATK_R.
+			ut.AnimNo = (int)UNIT_ANIM_TYPE.ATK_U + ut.Dir % 4;
 			ut.AnimSeqNo = 0;
 		}
 	}
@@ -1010,9 +1010,9 @@ public class Battle3D : MonoBehaviour
 	 */
 	public bool CheckUnitAttackAnimation(Unit ut)
 	{
-		// True while one of the four attack sequences is running. Once code 101 switches the unit
+		// True while one of the four attack sequences is running. Once IDLE switches the unit
 		// back to idle, this returns false.
-		if(ut.ChrNo <= 92 && ut.AnimNo >= 4 && ut.AnimNo <= 7) {
+		if(ut.ChrNo <= (int)UNIT_MDL.TOUGAI_F && ut.AnimNo >= (int)UNIT_ANIM_TYPE.ATK_U && ut.AnimNo <= (int)UNIT_ANIM_TYPE.ATK_L) {
 			return true;
 		}
 		return false;
@@ -1024,9 +1024,9 @@ public class Battle3D : MonoBehaviour
 	{
 		// 0 to 92 are troops and characters, and 93 to 95 are the three ships. Everything above
 		// uses the switch by model.
-		if(ut.ChrNo <= 92) {
+		if(ut.ChrNo <= (int)UNIT_MDL.TOUGAI_F) {
 			ut.AnimNo = (int)UNIT_ANIM_TYPE.IDLE_U + ut.Dir % 4;
-		} else if(ut.ChrNo <= 95) {
+		} else if(ut.ChrNo <= (int)UNIT_MDL.HUNE_M) {
 			ut.AnimNo = (int)UNIT_ANIM_TYPE.FUNE_U + ut.Dir % 4;
 		} else {
 			switch(ut.ChrNo) {

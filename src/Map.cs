@@ -120,14 +120,14 @@ public class Map : MonoBehaviour
 
 	private void Update()
 	{
-		var component = GetComponent<Renderer>();
+		var mapRenderer = GetComponent<Renderer>();
 		if (B3D.HideMap || B3D.Hide3D)
 		{
-			component.enabled = false;
+			mapRenderer.enabled = false;
 		}
 		else
 		{
-			component.enabled = true;
+			mapRenderer.enabled = true;
 		}
 
 		// Each frame covers half the remaining distance, so the speed depends on frame rate, not

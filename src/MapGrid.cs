@@ -10,14 +10,14 @@ public class MapGrid : MonoBehaviour
 
 	private void Update()
 	{
-		var componentInChildren = GetComponentInChildren<Renderer>();
+		var gridRenderer = GetComponentInChildren<Renderer>();
 		if (B3D.HideGrid || B3D.Hide3D)
 		{
-			componentInChildren.enabled = false;
+			gridRenderer.enabled = false;
 		}
 		else
 		{
-			componentInChildren.enabled = true;
+			gridRenderer.enabled = true;
 		}
 
 		// The grid copies the map's display position each frame; if it runs before Map.Update it

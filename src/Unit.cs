@@ -9,30 +9,30 @@ public class Unit : MonoBehaviour
 		MapObj = (Map)FindObjectOfType(typeof(Map));
 		// ChrNo sets the layout: 95 and below are full units with child parts, 103 is a damage
 		// number, anything else is a single-renderer effect.
-		if (ChrNo <= 95)
+		if (ChrNo <= (int)Battle3D.UNIT_MDL.HUNE_M)
 		{
 			// Each child named here must exist, or the lookup throws on a null result.
-			var gameObject = base.gameObject.transform.FindChild("PiC").gameObject;
-			PicRen = gameObject.GetComponent<Renderer>();
-			gameObject = base.gameObject.transform.FindChild("State").gameObject;
-			StateRen = gameObject.GetComponent<Renderer>();
-			HPBar = base.gameObject.transform.FindChild("HpBar").gameObject;
+			var child = gameObject.transform.FindChild("PiC").gameObject;
+			PicRen = child.GetComponent<Renderer>();
+			child = gameObject.transform.FindChild("State").gameObject;
+			StateRen = child.GetComponent<Renderer>();
+			HPBar = gameObject.transform.FindChild("HpBar").gameObject;
 			HPRen = HPBar.GetComponent<Renderer>();
-			gameObject = base.gameObject.transform.FindChild("End").gameObject;
-			EndRen = gameObject.GetComponent<Renderer>();
+			child = gameObject.transform.FindChild("End").gameObject;
+			EndRen = child.GetComponent<Renderer>();
 		}
-		else if (ChrNo == 103)
+		else if (ChrNo == (int)Battle3D.UNIT_MDL.DAMAGE)
 		{
-			var gameObject = base.gameObject.transform.FindChild("Plane001").gameObject;
-			NumRen[0] = gameObject.GetComponent<Renderer>();
-			gameObject = base.gameObject.transform.FindChild("Plane002").gameObject;
-			NumRen[1] = gameObject.GetComponent<Renderer>();
-			gameObject = base.gameObject.transform.FindChild("Plane003").gameObject;
-			NumRen[2] = gameObject.GetComponent<Renderer>();
-			gameObject = base.gameObject.transform.FindChild("Plane004").gameObject;
-			NumRen[3] = gameObject.GetComponent<Renderer>();
-			gameObject = base.gameObject.transform.FindChild("Plane005").gameObject;
-			NumRen[4] = gameObject.GetComponent<Renderer>();
+			var child = gameObject.transform.FindChild("Plane001").gameObject;
+			NumRen[0] = child.GetComponent<Renderer>();
+			child = gameObject.transform.FindChild("Plane002").gameObject;
+			NumRen[1] = child.GetComponent<Renderer>();
+			child = gameObject.transform.FindChild("Plane003").gameObject;
+			NumRen[2] = child.GetComponent<Renderer>();
+			child = gameObject.transform.FindChild("Plane004").gameObject;
+			NumRen[3] = child.GetComponent<Renderer>();
+			child = gameObject.transform.FindChild("Plane005").gameObject;
+			NumRen[4] = child.GetComponent<Renderer>();
 		}
 		else
 		{
