@@ -574,7 +574,7 @@ public class Battle3D : MonoBehaviour
 			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM4, 2f, 0),
 			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM5, 2f, 0),
 			new UnitAnim3D((int)UNIT_ANIM_PTN.LOOP, 0f, 0),
-			default(UnitAnim3D)
+			null
 		};
 		UnitAnim[(int)UNIT_ANIM_TYPE.FIRE] = new UnitAnim3D[5] {
 			new UnitAnim3D((int)UNIT_ANIM_PTN.ANIM0, 2f, 0),

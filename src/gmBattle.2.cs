@@ -73,18 +73,18 @@ public partial class gmBattle : MonoBehaviour {
         SLGTurn.Init(Restart ? RestartTurn : 1, Restart ? slgTurn.Type.RESTART : slgTurn.Type.FIRST, Sys.Wk.BattleStage);
         SLGMap.Init(Sys.Wk.BattleStage);
 
-        for (int i = 0; i < 70; i++) {
+        for (int i = 0; i < (int)Max.UNIT; i++) {
             SLGUnit[i] = new slgUnit();
         }
-        for (int i = 0; i < 110; i++) {
+        for (int i = 0; i < (int)Max.EFFECT; i++) {
             SLGEffect[i] = new slgEffect();
         }
 
         if (Restart == false) {
-            for (int i = 0; i < 3; i++) {
+            for (int i = 0; i < (int)Max.STAGE_WIN_DATA; i++) {
                 StageWinDel[i] = false;
             }
-            for (int i = 0; i < 2; i++) {
+            for (int i = 0; i < (int)Max.STAGE_LOSE_DATA; i++) {
                 StageLoseDel[i] = false;
             }
         }
@@ -170,21 +170,21 @@ public partial class gmBattle : MonoBehaviour {
         // -1 matches no turn type, so the next layout update always sees a change.
         LayoutSetTurnType = (slgTurn.Type)(-1);
 
-        for (int i = 0; i < 49; i++) 
+        for (int i = 0; i < (int)Max.FACE; i++) 
             CutIn[i] = null;
 
         for (int i = 0; i < 5; i++) 
             CutInBg[i] = null;
 
-        bool[] cutIn = new bool[49];
-        for (int i = 0; i < 49; i++) 
+        bool[] cutIn = new bool[(int)Max.FACE];
+        for (int i = 0; i < (int)Max.FACE; i++) 
             cutIn[i] = false;
 
         for (no = 0; no < slgUnit.CsvModelNoCount; no++) 
             if (slgUnit.CsvCutIn[no] != 0) 
                 cutIn[slgUnit.CsvCutIn[no] - 1] = true;
 
-        for (int i = 0; i < 49; i++) 
+        for (int i = 0; i < (int)Max.FACE; i++) 
             if (cutIn[i] == true) 
                 UnitInfoFace[i] = Resources.Load("Texture/face/face" + i) as Texture;
 
@@ -194,7 +194,7 @@ public partial class gmBattle : MonoBehaviour {
             SetUnit();
         } else {
             int i;
-            for (i = 0; i < 70; i++) {
+            for (i = 0; i < (int)Max.UNIT; i++) {
                 if (RestartUnit[i].Type != slgUnit.Type.NONE) {
                     // Restored units take their 3D model through ModelCsvNo, so UnitSet3DData has
                     // to be built before this point.
@@ -202,7 +202,7 @@ public partial class gmBattle : MonoBehaviour {
                     SLGUnit[i].m_Soldier = RestartUnit[i].Soldier;
                     SLGUnit[i].m_Dir = RestartUnit[i].Dir;
                     SLGUnit[i].m_Panic = RestartUnit[i].Panic;
-                    for (int j = 0; j < 3; j++) 
+                    for (int j = 0; j < (int)slgUnit.Max.CASTLE_NO; j++) 
                         SLGUnit[i].m_CastleNo[j] = RestartUnit[i].CastleNo[j];
                     if (SLGUnit[i].m_ModelId != null) {
                         B3D.SetUnitPosition(SLGUnit[i].m_ModelId, SLGUnit[i].m_Position.x, SLGUnit[i].m_Position.y, (int)SLGUnit[i].m_Dir);
@@ -215,13 +215,13 @@ public partial class gmBattle : MonoBehaviour {
                     SLGMap.SetUnit(SLGUnit[i].m_MapX, SLGUnit[i].m_MapY, SLGUnit[i].m_Type);
                 }
             }
-            for (i = 0; i < 110; i++) {
+            for (i = 0; i < (int)Max.EFFECT; i++) {
                 if (RestartEffect[i].Type != slgEffect.Type.NONE) {
                     SLGEffect[i].Init(RestartEffect[i].Type, RestartEffect[i].MapX, RestartEffect[i].MapY, slgEffect.TypeDir.D, Sys.Wk.Sw.BattleSpeed, Sys.Wk.Sw.BattleEffect, -1, -1);
                     SLGMap.SetFire(SLGEffect[i].m_MapX, SLGEffect[i].m_MapY);
                     // Fire effects are put back on the map and given a model here, because
                     // SLGEffect was just rebuilt empty.
-                    B3D.CreateUnit(101, SLGEffect[i].m_Position.x, SLGEffect[i].m_Position.y, 0, false, 3);
+                    B3D.CreateUnit((int)Battle3D.UNIT_MDL.FIRE, SLGEffect[i].m_Position.x, SLGEffect[i].m_Position.y, 0, false, (int)Battle3D.UNIT_TYPE.EFFECT);
                 }
             }
             SetUnitParamAttr(slgUnit.Type.PLAYER, false);
@@ -241,7 +241,7 @@ public partial class gmBattle : MonoBehaviour {
                 for (x = 0; x < SLGMap.m_SizeX; x++) {
                     // Cells with attribute 9 get model 96 placed on them.
                     if (SLGMap.GetAttr(x, y) == 9) 
-                        B3D.CreateUnit(96, PieceToField(x), PieceToField(y), 0, false, 3);
+                        B3D.CreateUnit((int)Battle3D.UNIT_MDL.MAP_FIRE, PieceToField(x), PieceToField(y), 0, false, (int)Battle3D.UNIT_TYPE.EFFECT);
                 }
             }
         }
@@ -253,7 +253,7 @@ public partial class gmBattle : MonoBehaviour {
             // under the cursor as during player selection. The saved type is put back afterwards,
             // so the loaded turn state stays the same.
             SLGTurn.m_Type = slgTurn.Type.PLAYER_SELECT;
-            for (int i = 0; i < 70; i++) {
+            for (int i = 0; i < (int)Max.UNIT; i++) {
                 if ((SLGUnit[i].m_Use == true) && (SLGUnit[i].m_MapX == MapCursorX) && (SLGUnit[i].m_MapY == MapCursorY)) {
                     SetUnitInfo(i);
                     break;

@@ -44,7 +44,7 @@ public partial class gmBattle : MonoBehaviour {
 		//戦闘フィールドのデバック表示(PANEL)
 		if (Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.SELECT)) {
 			// SELECT toggles the debug grid each time.
-			B3D.SetMapGridHide((B3D.GetMapGridHide() ? 0 : 1) != 0);
+			B3D.SetMapGridHide(!B3D.GetMapGridHide());
 		}
 		int i;
 		//カーソル移動

@@ -40,7 +40,7 @@ public partial class gmBattle : MonoBehaviour {
 	// ユニット情報再設定
 	private void SetUnit () {
 		int sel, i, mapx, mapy, north, south, west, east, step, cnt;
-		int[] CastleNo = new int[4];
+		int[] CastleNo = new int[(int)Max.CASTLE_UNIT];
 		bool attr = false;
 
 		// ユニット情報が無くなるまで
@@ -54,10 +54,10 @@ public partial class gmBattle : MonoBehaviour {
 				sel = 0;
 				// The scan stops at the first slot with m_Use false; 70 is the size of the unit
 				// pool, so sel == 70 means every slot is taken and the unit is not placed.
-				for (; SLGUnit[sel].m_Use && sel < 70; sel++) ;
+				for (; SLGUnit[sel].m_Use && sel < (int)Max.UNIT; sel++) ;
 
 				// ユニット設定
-				if (sel < 70) {
+				if (sel < (int)Max.UNIT) {
 
 					// 座標の空き地検索
 					mapx = SLGTurn.m_Unit.X;
@@ -138,10 +138,10 @@ public partial class gmBattle : MonoBehaviour {
 			case slgUnit.Type.CASTLE_E:		// 敵
 				
 				// 城情報取得
-				for (i = 0; i < 4; i++) {
+				for (i = 0; i < (int)Max.CASTLE_UNIT; i++) {
 					sel = 0;
-					for (; SLGUnit[sel].m_Use && sel < 70; sel++) ;
-					if (sel < 70) {
+					for (; SLGUnit[sel].m_Use && sel < (int)Max.UNIT; sel++) ;
+					if (sel < (int)Max.UNIT) {
 						// If the pool runs out here, CastleNo[i] keeps its earlier value (0 on
 						// first use), so the cross-link loop below can point at the wrong slot.
 						CastleNo[i] = sel;
@@ -151,10 +151,10 @@ public partial class gmBattle : MonoBehaviour {
 				}
 
 				// 各城情報に他の城情報を設定
-				for (i = 0; i < 4; i++) {
+				for (i = 0; i < (int)Max.CASTLE_UNIT; i++) {
 					sel = 0;
 					cnt = 0;
-					for (; sel < 4; sel++) {
+					for (; sel < (int)Max.CASTLE_UNIT; sel++) {
 						if (i != sel) {
 							SLGUnit[CastleNo[i]].m_CastleNo[cnt] = CastleNo[sel];
 							cnt++;
@@ -174,11 +174,11 @@ public partial class gmBattle : MonoBehaviour {
 			// 空きエフェクト取得
 			if (SLGTurn.m_Effect == slgEffect.Type.FIRE) {
 				sel = 0;
-				for (; SLGEffect[sel].m_Use && sel < 110; sel++) ;
-				if (sel < 110) {
+				for (; SLGEffect[sel].m_Use && sel < (int)Max.EFFECT; sel++) ;
+				if (sel < (int)Max.EFFECT) {
 					SLGEffect[sel].Init(SLGTurn.m_Effect, SLGTurn.m_Unit.X, SLGTurn.m_Unit.Y, slgEffect.TypeDir.D, Sys.Wk.Sw.BattleSpeed, Sys.Wk.Sw.BattleEffect, -1, -1);
 					SLGMap.SetFire(SLGEffect[sel].m_MapX, SLGEffect[sel].m_MapY);
-					B3D.CreateUnit(101, SLGEffect[sel].m_Position.x, SLGEffect[sel].m_Position.y, 0, false, 3);
+					B3D.CreateUnit((int)Battle3D.UNIT_MDL.FIRE, SLGEffect[sel].m_Position.x, SLGEffect[sel].m_Position.y, 0, false, (int)Battle3D.UNIT_TYPE.EFFECT);
 				}
 			}
 		}
@@ -289,7 +289,7 @@ public partial class gmBattle : MonoBehaviour {
 		SLGMap.InitUnitDefenseUp(type);
 		SLGMap.InitUnitDefenseDown(tmp);
 		i = 0;
-		for (; i < 70; i++) {
+		for (; i < (int)Max.UNIT; i++) {
 			if (SLGUnit[i].m_Use == false || SLGUnit[i].m_Type != type) {
 				continue;
 			}
@@ -326,7 +326,7 @@ public partial class gmBattle : MonoBehaviour {
 		}
 		if (drate) {
 			i = 0;
-			for (; i < 70; i++) {
+			for (; i < (int)Max.UNIT; i++) {
 				if (SLGUnit[i].m_Use == true) {
 					SLGUnit[i].m_CriticalUpRate = SLGMap.GetUnitCriticalUpRate(SLGUnit[i].m_Type, SLGUnit[i].m_MapX, SLGUnit[i].m_MapY);
 					SLGUnit[i].m_AttackUpRate = SLGMap.GetUnitAttackUpRate(SLGUnit[i].m_Type, SLGUnit[i].m_MapX, SLGUnit[i].m_MapY);

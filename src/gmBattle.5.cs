@@ -76,7 +76,7 @@ public partial class gmBattle : MonoBehaviour {
 						// Find the opposing unit standing on each of the two side tiles. Allies
 						// and the attacker's own castle are never hit. -1 means the tile has no
 						// target.
-						for (subUnitNo = 0; subUnitNo < 70; subUnitNo++) {
+						for (subUnitNo = 0; subUnitNo < (int)Max.UNIT; subUnitNo++) {
 							if (SLGUnit[subUnitNo].m_Use) {
 								switch (SLGUnit[SelectUnitNo].m_Type) {
 								case slgUnit.Type.PLAYER:
@@ -126,32 +126,32 @@ public partial class gmBattle : MonoBehaviour {
 					// Takes the first free effect slot out of 110. If none is free, no projectile
 					// is made, SelectEffectNo stays -1, and the hit resolves as if effects were
 					// off.
-					while (SLGEffect[subUnitNo].m_Use && subUnitNo < 110) {
+					while (SLGEffect[subUnitNo].m_Use && subUnitNo < (int)Max.EFFECT) {
 						subUnitNo++;
 					}
-					if (subUnitNo < 110) {
+					if (subUnitNo < (int)Max.EFFECT) {
 						SLGEffect[subUnitNo].Init(slgEffect.Type.ARROW, SLGUnit[SelectUnitNo].m_MapX, SLGUnit[SelectUnitNo].m_MapY, (slgEffect.TypeDir)SLGUnit[SelectUnitNo].m_Dir, Sys.Wk.Sw.BattleSpeed, Sys.Wk.Sw.BattleEffect, SLGUnit[SelectAttackUnitNo].m_MapX, SLGUnit[SelectAttackUnitNo].m_MapY);
 						SelectEffectNo = subUnitNo;
-						EffectWeaponModelId = B3D.CreateUnit(99, SLGEffect[subUnitNo].m_Position.x, SLGEffect[subUnitNo].m_Position.y, (int)SLGUnit[SelectUnitNo].m_Dir, false, 3);
+						EffectWeaponModelId = B3D.CreateUnit((int)Battle3D.UNIT_MDL.ARROW, SLGEffect[subUnitNo].m_Position.x, SLGEffect[subUnitNo].m_Position.y, (int)SLGUnit[SelectUnitNo].m_Dir, false, (int)Battle3D.UNIT_TYPE.EFFECT);
 						Sys.Snd.PlaySe(AttackSe[(int)SLGUnit[SelectUnitNo].m_Kind], false);
 					}
 				}
 				break;
 			case slgUnit.Ability.LINE:
 				subUnitNo = 0;
-				while (SLGEffect[subUnitNo].m_Use && subUnitNo < 110) {
+				while (SLGEffect[subUnitNo].m_Use && subUnitNo < (int)Max.EFFECT) {
 					subUnitNo++;
 				}
-				if (subUnitNo < 110) {
+				if (subUnitNo < (int)Max.EFFECT) {
 					// The line effect travels the attack range plus two tiles and has no target
 					// tile.
 					SLGEffect[subUnitNo].Init(slgEffect.Type.MAGIC, SLGUnit[SelectUnitNo].m_MapX, SLGUnit[SelectUnitNo].m_MapY, (slgEffect.TypeDir)SLGUnit[SelectUnitNo].m_Dir, Sys.Wk.Sw.BattleSpeed, Sys.Wk.Sw.BattleEffect, SLGUnit[SelectUnitNo].m_AttackRange[0] + 2, -1);
 					SelectEffectNo = subUnitNo;
-					EffectWeaponModelId = B3D.CreateUnit(100, SLGEffect[subUnitNo].m_Position.x, SLGEffect[subUnitNo].m_Position.y, 0, Sys.Wk.Sw.BattleEffect == 0, 3);
+					EffectWeaponModelId = B3D.CreateUnit((int)Battle3D.UNIT_MDL.SPELL, SLGEffect[subUnitNo].m_Position.x, SLGEffect[subUnitNo].m_Position.y, 0, Sys.Wk.Sw.BattleEffect == 0, (int)Battle3D.UNIT_TYPE.EFFECT);
 					subUnitNo = 0;
 					// SelectUnitAttackCastle is cleared per line attack so each unit (and so each
 					// castle's linked units) is hit at most once.
-					while (subUnitNo < 70) {
+					while (subUnitNo < (int)Max.UNIT) {
 						SelectUnitAttackCastle[subUnitNo] = false;
 						subUnitNo++;
 					}
@@ -259,7 +259,7 @@ public partial class gmBattle : MonoBehaviour {
 				// Damage is applied each time the moving unit reaches a tile centre (MoveCount 0)
 				// while it shares that tile with an opponent.
 				if (SLGUnit[SelectUnitNo].m_MoveDirCount != 0 && SLGUnit[SelectUnitNo].m_MoveCount == 0) {
-					for (subUnitNo = 0; subUnitNo < 70; subUnitNo++) {
+					for (subUnitNo = 0; subUnitNo < (int)Max.UNIT; subUnitNo++) {
 						if (SLGUnit[subUnitNo].m_Use) {
 							switch (SLGUnit[SelectUnitNo].m_Type) {
 							case slgUnit.Type.PLAYER:
@@ -339,7 +339,7 @@ public partial class gmBattle : MonoBehaviour {
 					attackFinish = true;
 				} else {
 					if (SLGEffect[SelectEffectNo].m_MoveCount == 0) {
-						for (subUnitNo = 0; subUnitNo < 70; subUnitNo++) {
+						for (subUnitNo = 0; subUnitNo < (int)Max.UNIT; subUnitNo++) {
 							if (SLGUnit[subUnitNo].m_Use) {
 								switch (SLGUnit[SelectUnitNo].m_Type) {
 								case slgUnit.Type.PLAYER:
@@ -385,7 +385,7 @@ public partial class gmBattle : MonoBehaviour {
 									default:
 										SelectAttackUnitNo = saveNo;
 										SelectUnitAttackCastle[subUnitNo] = true;
-										Sys.Snd.PlaySe((int)SoundMan.WSD_SE69_PANCH, false);
+										Sys.Snd.PlaySe(SoundMan.WSD_SE69_PANCH, false);
 										break;
 									}
 									break;
@@ -416,7 +416,7 @@ public partial class gmBattle : MonoBehaviour {
 				// With effects off, the impact sound plays only on the last strike and never for
 				// arrows. With effects on, arrows play the impact sound.
 				if (Sys.Wk.Sw.BattleEffect != 0 || (SelectUnitAttackCount == SLGUnit[SelectUnitNo].m_AttackCount - 1 && SLGUnit[SelectUnitNo].m_Kind != slgUnit.Kind.ARROW)) {
-					Sys.Snd.PlaySe((SLGUnit[SelectUnitNo].m_Kind == slgUnit.Kind.ARROW) ? ((int)SoundMan.WSD_SE69_PANCH) : AttackSe[(int)SLGUnit[SelectUnitNo].m_Kind], false);
+					Sys.Snd.PlaySe((SLGUnit[SelectUnitNo].m_Kind == slgUnit.Kind.ARROW) ? SoundMan.WSD_SE69_PANCH : AttackSe[(int)SLGUnit[SelectUnitNo].m_Kind], false);
 				}
 				attackFinish = true;
 				break;
@@ -471,28 +471,28 @@ public partial class gmBattle : MonoBehaviour {
 			case slgUnit.DamageType.NORMAL:
 				switch (SLGUnit[SelectUnitNo].m_Kind) {
 				case slgUnit.Kind.SWORD:
-					B3D.CreateUnit(97, SLGUnit[SelectAttackUnitNo].m_Position.x, SLGUnit[SelectAttackUnitNo].m_Position.y, (int)SLGUnit[SelectUnitNo].m_Dir, false, 3);
+					B3D.CreateUnit((int)Battle3D.UNIT_MDL.ATK_HIT1, SLGUnit[SelectAttackUnitNo].m_Position.x, SLGUnit[SelectAttackUnitNo].m_Position.y, (int)SLGUnit[SelectUnitNo].m_Dir, false, (int)Battle3D.UNIT_TYPE.EFFECT);
 					break;
 				case slgUnit.Kind.ARROW:
 				case slgUnit.Kind.MAGIC:
 					break;
 				default:
-					B3D.CreateUnit(98, SLGUnit[SelectAttackUnitNo].m_Position.x, SLGUnit[SelectAttackUnitNo].m_Position.y, (int)SLGUnit[SelectUnitNo].m_Dir, false, 3);
+					B3D.CreateUnit((int)Battle3D.UNIT_MDL.ATK_HIT2, SLGUnit[SelectAttackUnitNo].m_Position.x, SLGUnit[SelectAttackUnitNo].m_Position.y, (int)SLGUnit[SelectUnitNo].m_Dir, false, (int)Battle3D.UNIT_TYPE.EFFECT);
 					break;
 				}
 				break;
 			case slgUnit.DamageType.S2000:
-				B3D.CreateUnit(102, SLGUnit[SelectAttackUnitNo].m_Position.x, SLGUnit[SelectAttackUnitNo].m_Position.y, 0, false, 3);
+				B3D.CreateUnit((int)Battle3D.UNIT_MDL.POISON, SLGUnit[SelectAttackUnitNo].m_Position.x, SLGUnit[SelectAttackUnitNo].m_Position.y, 0, false, (int)Battle3D.UNIT_TYPE.EFFECT);
 				break;
 			}
 			switch (type) {
 			case slgUnit.DamageType.NORMAL:
 			case slgUnit.DamageType.FIRE:
-				EffectNumberModelId = B3D.CreateUnit(103, SLGUnit[SelectAttackUnitNo].m_Position.x - npos, SLGUnit[SelectAttackUnitNo].m_Position.y - npos, 0, false, 5);
+				EffectNumberModelId = B3D.CreateUnit((int)Battle3D.UNIT_MDL.DAMAGE, SLGUnit[SelectAttackUnitNo].m_Position.x - npos, SLGUnit[SelectAttackUnitNo].m_Position.y - npos, 0, false, (int)Battle3D.UNIT_TYPE.EFFECTE);
 				B3D.SetUnitDamageParam(EffectNumberModelId, SLGUnit[SelectAttackUnitNo].m_Damage);
 				break;
 			case slgUnit.DamageType.S2000:
-				EffectNumberModelId = B3D.CreateUnit(103, SLGUnit[SelectAttackUnitNo].m_Position.x, SLGUnit[SelectAttackUnitNo].m_Position.y, 0, false, 6);
+				EffectNumberModelId = B3D.CreateUnit((int)Battle3D.UNIT_MDL.DAMAGE, SLGUnit[SelectAttackUnitNo].m_Position.x, SLGUnit[SelectAttackUnitNo].m_Position.y, 0, false, (int)Battle3D.UNIT_TYPE.EFFECTN);
 				B3D.SetUnitDamageParam(EffectNumberModelId, SLGUnit[SelectAttackUnitNo].m_Damage);
 				break;
 			}
@@ -650,7 +650,7 @@ public partial class gmBattle : MonoBehaviour {
 				// Stops at the first remaining unit of the fallen unit's own type. Reaching 70
 				// means none is left, which gives a win for an enemy loss and a lose for a player
 				// loss. An NPC loss counts no NPCs here, so the loop always runs to 70.
-				for (i = 0; i < 70; i++) {
+				for (i = 0; i < (int)Max.UNIT; i++) {
 					if (SLGUnit[i].m_Use) {
 						switch (unitType) {
 						case slgUnit.Type.PLAYER:

@@ -82,7 +82,7 @@ public partial class gmBattle : MonoBehaviour {
 		best[1] = ( SLGUnit[SelectUnitNo].m_Ai[1] != slgUnit.Ai.A3 ) ? 100 : 0 ;
 		int lineRange = SLGUnit[SelectUnitNo].m_AttackRange[0] + 2 ;
 
-		for( int i = 0 ; i < 70 ; i++ ){
+		for( int i = 0 ; i < (int)Max.UNIT ; i++ ){
 			if( !SLGUnit[i].m_Use ) continue ;
 
 			slgUnit.Type unitType = SLGUnit[i].m_Type ;
@@ -495,7 +495,7 @@ public partial class gmBattle : MonoBehaviour {
 		case slgUnit.Special.STOP:
 		case slgUnit.Special.SOLDIER_UP:
 			bool hit = false ;
-			for( int i = 0 ; i < 70 ; i++ ){
+			for( int i = 0 ; i < (int)Max.UNIT ; i++ ){
 				if( !SLGUnit[i].m_Use ) continue ;
 
 				slgUnit.Type unitType = SLGUnit[i].m_Type ;
@@ -547,7 +547,7 @@ public partial class gmBattle : MonoBehaviour {
 						if( Sys.Wk.Sw.BattleEffect != 0 ){
 							// Only the last effect created is tracked, so the wait in the next
 							// call covers just that one.
-							EffectDarkModelId = B3D.CreateUnit( 102, SLGUnit[i].m_Position.x, SLGUnit[i].m_Position.y, 0, false, 3 ) ;
+							EffectDarkModelId = B3D.CreateUnit( (int)Battle3D.UNIT_MDL.POISON, SLGUnit[i].m_Position.x, SLGUnit[i].m_Position.y, 0, false, (int)Battle3D.UNIT_TYPE.EFFECT ) ;
 						}
 					}
 					break ;
@@ -566,8 +566,8 @@ public partial class gmBattle : MonoBehaviour {
 						}
 						B3D.SetUnitHPRate( SLGUnit[i].m_ModelId, (float)SLGUnit[i].m_Soldier / (float)SLGUnit[i].m_SoldierMax ) ;
 						if( Sys.Wk.Sw.BattleEffect != 0 ){
-							B3D.CreateUnit( 104, SLGUnit[i].m_Position.x, SLGUnit[i].m_Position.y, 0, false, 3 ) ;
-							EffectNumberModelId = B3D.CreateUnit( 103, SLGUnit[i].m_Position.x, SLGUnit[i].m_Position.y, 0, false, 4 ) ;
+							B3D.CreateUnit( (int)Battle3D.UNIT_MDL.RECOVER, SLGUnit[i].m_Position.x, SLGUnit[i].m_Position.y, 0, false, (int)Battle3D.UNIT_TYPE.EFFECT ) ;
+							EffectNumberModelId = B3D.CreateUnit( (int)Battle3D.UNIT_MDL.DAMAGE, SLGUnit[i].m_Position.x, SLGUnit[i].m_Position.y, 0, false, (int)Battle3D.UNIT_TYPE.EFFECTP ) ;
 							B3D.SetUnitDamageParam( EffectNumberModelId, SLGUnit[i].m_Damage ) ;
 						}
 					}
@@ -575,7 +575,7 @@ public partial class gmBattle : MonoBehaviour {
 				}
 			}
 			if( hit ){
-				Sys.Snd.PlaySe( (int)SoundMan.WSD_SE69_PANCH, false ) ;
+				Sys.Snd.PlaySe( SoundMan.WSD_SE69_PANCH, false ) ;
 			}
 			break ;
 
@@ -587,8 +587,8 @@ public partial class gmBattle : MonoBehaviour {
 			}
 			B3D.SetUnitHPRate( SLGUnit[SelectUnitNo].m_ModelId, (float)SLGUnit[SelectUnitNo].m_Soldier / (float)SLGUnit[SelectUnitNo].m_SoldierMax ) ;
 			if( Sys.Wk.Sw.BattleEffect != 0 ){
-				B3D.CreateUnit( 104, SLGUnit[SelectUnitNo].m_Position.x, SLGUnit[SelectUnitNo].m_Position.y, 0, false, 3 ) ;
-				EffectNumberModelId = B3D.CreateUnit( 103, SLGUnit[SelectUnitNo].m_Position.x, SLGUnit[SelectUnitNo].m_Position.y, 0, false, 4 ) ;
+				B3D.CreateUnit( (int)Battle3D.UNIT_MDL.RECOVER, SLGUnit[SelectUnitNo].m_Position.x, SLGUnit[SelectUnitNo].m_Position.y, 0, false, (int)Battle3D.UNIT_TYPE.EFFECT ) ;
+				EffectNumberModelId = B3D.CreateUnit( (int)Battle3D.UNIT_MDL.DAMAGE, SLGUnit[SelectUnitNo].m_Position.x, SLGUnit[SelectUnitNo].m_Position.y, 0, false, (int)Battle3D.UNIT_TYPE.EFFECTP ) ;
 				B3D.SetUnitDamageParam( EffectNumberModelId, SLGUnit[SelectUnitNo].m_Damage ) ;
 			}
 			break ;
@@ -609,7 +609,7 @@ public partial class gmBattle : MonoBehaviour {
 		FireEnd = false ;
 		EffectNumberModelId = null ;
 
-		for( int i = 0 ; i < 70 ; i++ ){
+		for( int i = 0 ; i < (int)Max.UNIT ; i++ ){
 			if( SLGUnit[i].m_Use && SLGMap.CheckFire( SLGUnit[i].m_MapX, SLGUnit[i].m_MapY ) ){
 				B3D.SetCameraPosition( SLGUnit[i].m_Position.x, SLGUnit[i].m_Position.y, 1f ) ;
 				return true ;
@@ -630,7 +630,7 @@ public partial class gmBattle : MonoBehaviour {
 			return 1 ;
 		}
 
-		for( int i = 0 ; i < 70 ; i++ ){
+		for( int i = 0 ; i < (int)Max.UNIT ; i++ ){
 			if( SLGUnit[i].m_Use && SLGMap.CheckFire( SLGUnit[i].m_MapX, SLGUnit[i].m_MapY ) ){
 				SelectAttackUnitNo = i ;
 				if( SubUnitSoldier( slgUnit.DamageType.FIRE, 0f ) != 0 ){
@@ -641,7 +641,7 @@ public partial class gmBattle : MonoBehaviour {
 		// FireEnd is set only after every burning unit has been processed without a nonzero
 		// result.
 		FireEnd = true ;
-		Sys.Snd.PlaySe( (int)SoundMan.WSD_SE69_PANCH, false ) ;
+		Sys.Snd.PlaySe( SoundMan.WSD_SE69_PANCH, false ) ;
 		return 0 ;
 	}
 
@@ -703,7 +703,7 @@ public partial class gmBattle : MonoBehaviour {
 			if( MessageWait < 60 ) break ;
 
 			if( Sys.Pad.IsTrigger( 1u ) ){
-				Sys.Snd.PlaySe( (int)SoundMan.WSD_SE02_KETTEI, false ) ;
+				Sys.Snd.PlaySe( SoundMan.WSD_SE02_KETTEI, false ) ;
 			} else if( Sys.Snd.CheckPlayBgm() ){
 				break ;
 			}
@@ -749,7 +749,7 @@ public partial class gmBattle : MonoBehaviour {
 			if( CutInBg[4] == null ){
 				CutInBg[4] = Resources.Load( "Texture/cutin/BK" ) as Texture ;
 			}
-			Sys.Snd.PlaySe( (int)SoundMan.WSD_SE58_MIKATA, false ) ;
+			Sys.Snd.PlaySe( SoundMan.WSD_SE58_MIKATA, false ) ;
 			Sys.Snd.StopVoice() ;
 			// The voice plays only on a super critical, but any voice already playing is always
 			// stopped first.

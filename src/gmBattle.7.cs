@@ -139,29 +139,29 @@ public partial class gmBattle : MonoBehaviour {
 				break;
 			case PauseExecNo.LOOP:
 				if ((Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.START)) || (Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.Y))) {
-					// START or TRIANGLE closes the menu as a plain cancel. Cursor 5 matches no
+					// START or Y closes the menu as a plain cancel. Cursor 5 matches no
 					// case in the END handling, so nothing is applied.
 					PauseCursor = 5;
 					PauseExec = PauseExecNo.END;
 				} else {
-					bool flag = false;
+					bool moved = false;
 					if ((Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.UP)) || (Sys.Pad.IsStickRepeat((int)PadInfo.STICK.UP))) {
 						// The cursor wraps at both ends over 0..PauseCursorMax. TEXT_MENU in OnGUI
 						// has five entries, so PauseCursorMax must stay at most 4.
 						PauseCursor = ((PauseCursor == 0) ? PauseCursorMax : (PauseCursor - 1));
-						flag = true;
+						moved = true;
 					}
 					if ((Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.DOWN)) || (Sys.Pad.IsStickRepeat((int)PadInfo.STICK.DOWN))) {
 						PauseCursor = ((PauseCursor == PauseCursorMax) ? 0 : (PauseCursor + 1));
-						flag = true;
+						moved = true;
 					}
-					if (flag) {
-						Sys.Snd.PlaySe((int)SoundMan.WSD_SE06_MESSAGE02, false);
+					if (moved) {
+						Sys.Snd.PlaySe(SoundMan.WSD_SE06_MESSAGE02, false);
 					}
 					if (Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.B)) {
-						Sys.Snd.PlaySe((int)SoundMan.WSD_SE02_KETTEI, false);
+						Sys.Snd.PlaySe(SoundMan.WSD_SE02_KETTEI, false);
 						// Item 3 (return to title) needs a yes/no confirmation. The prompt opens
-						// on "no" (1), so a stray CROSS press does not leave the battle.
+						// on "no" (1), so a stray B press does not leave the battle.
 						if (PauseCursor == 3) {
 							PauseYesNoCursor = 1;
 							PauseExec = PauseExecNo.YESNO;
@@ -173,30 +173,30 @@ public partial class gmBattle : MonoBehaviour {
 				break;
 			case PauseExecNo.YESNO:
 			{
-				bool flag2 = false;
+				bool moved = false;
 				if ((Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.LEFT)) || (Sys.Pad.IsStickRepeat((int)PadInfo.STICK.LEFT))) {
 					// LEFT only acts when the cursor is on "no", and RIGHT only when it is on
 					// "yes". The XOR below therefore toggles only when the move changes the
 					// selection.
 					if (PauseYesNoCursor != 0) {
-						flag2 = true;
+						moved = true;
 					}
 				}
 				if (((Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.RIGHT)) || (Sys.Pad.IsStickRepeat((int)PadInfo.STICK.RIGHT))) && (PauseYesNoCursor == 0)) {
-					flag2 = true;
+					moved = true;
 				}
-				if (flag2) {
-					Sys.Snd.PlaySe((int)SoundMan.WSD_SE06_MESSAGE02, false);
+				if (moved) {
+					Sys.Snd.PlaySe(SoundMan.WSD_SE06_MESSAGE02, false);
 					PauseYesNoCursor ^= 1;
 				}
 				if ((Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.B)) || (Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.Y))) {
-					// CROSS on "yes" (0) confirms the exit. CROSS on "no" or TRIANGLE returns to
+					// B on "yes" (0) confirms the exit. B on "no" or Y returns to
 					// the list with PauseCursor still 3.
 					if (Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.B)) {
-						Sys.Snd.PlaySe((int)SoundMan.WSD_SE02_KETTEI, false);
+						Sys.Snd.PlaySe(SoundMan.WSD_SE02_KETTEI, false);
 						PauseExec = ((PauseYesNoCursor == 0) ? PauseExecNo.END : PauseExecNo.LOOP);
 					} else {
-						Sys.Snd.PlaySe((int)SoundMan.WSD_SE03_CANCEL, false);
+						Sys.Snd.PlaySe(SoundMan.WSD_SE03_CANCEL, false);
 						PauseExec = PauseExecNo.LOOP;
 					}
 				}
@@ -257,8 +257,7 @@ public partial class gmBattle : MonoBehaviour {
 								break;
 						}
 						SetUnitInfo(-1);
-						int value = -1;
-						UnitInfoEnemyNo = value;
+						UnitInfoEnemyNo = -1;
 						break;
 				}
 				break;
@@ -267,7 +266,7 @@ public partial class gmBattle : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// While the overview map is open the 3D scene is hidden. TRIANGLE or CIRCLE has to restore it
+	/// While the overview map is open the 3D scene is hidden. Y or A has to restore it
 	/// before the state returns to NONE, or the field stays invisible.
 	/// </summary>
 	private void ExecMap() {
@@ -278,7 +277,7 @@ public partial class gmBattle : MonoBehaviour {
 				break;
 			case MapExecNo.LOOP:
 				if ((Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.Y)) || (Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.A))) {
-					Sys.Snd.PlaySe((int)((Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.Y)) ? SoundMan.WSD_SE03_CANCEL : SoundMan.WSD_SE08_PAGE01), false);
+					Sys.Snd.PlaySe((Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.Y)) ? SoundMan.WSD_SE03_CANCEL : SoundMan.WSD_SE08_PAGE01, false);
 					B3D.Set3DHide(false);
 					MapExec = MapExecNo.NONE;
 				} break;
@@ -292,7 +291,7 @@ public partial class gmBattle : MonoBehaviour {
 				break;
 			case ButtonGuideExecNo.LOOP:
 				if ((Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.Y)) || (Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.X))) {
-					Sys.Snd.PlaySe((int)((Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.Y)) ? SoundMan.WSD_SE03_CANCEL : SoundMan.WSD_SE08_PAGE02), false);
+					Sys.Snd.PlaySe((Sys.Pad.IsTrigger((uint)PadInfo.BUTTON.Y)) ? SoundMan.WSD_SE03_CANCEL : SoundMan.WSD_SE08_PAGE02, false);
 					ButtonGuideExec = ButtonGuideExecNo.NONE;
 				}
 				break;
@@ -342,12 +341,12 @@ public partial class gmBattle : MonoBehaviour {
 		};
 		// Every rectangle below is laid out for a baseWidth × baseHeight canvas. This matrix
 		// scales it to the real screen.
-		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(((float)Screen.width / baseWidth), ((float)Screen.height / baseHeight), 1f));
+		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3((Screen.width / baseWidth), (Screen.height / baseHeight), 1f));
 		// Before FADE_IN only the loading screen is drawn. m_MapTexture drawn with a colour tint
 		// serves as a solid fill here and in the overlays below.
 		if (m_Flow < Flow.FADE_IN) {
 			GUI.color = new Color(0f, 0f, 0f, 1f);
-			GUI.DrawTexture(new Rect(0f, 0f, 960f, 544f), m_MapTexture);
+			GUI.DrawTexture(new Rect(0f, 0f, baseWidth, baseHeight), m_MapTexture);
 			GUI.color = new Color(1f, 1f, 1f);
 			Style.normal.textColor = Color.white;
 			Style.fontSize = 18;
@@ -373,8 +372,8 @@ public partial class gmBattle : MonoBehaviour {
 				for (int j = 0; j < SLGMap.m_SizeX; j++) {
 					// Each map attribute indexes MapColor, so MapColor needs one entry per
 					// attribute value.
-					GUI.color = MapColor[(int)SLGMap.GetAttr(j, i)];
-					GUI.DrawTexture(new Rect(x + 16f * ((float)j), y + 16f * ((float)i), 16f, 16f), m_MapTexture);
+					GUI.color = MapColor[SLGMap.GetAttr(j, i)];
+					GUI.DrawTexture(new Rect(x + 16f * j, y + 16f * i, 16f, 16f), m_MapTexture);
 				}
 			}
 			for (int k = 0; k < (int)Max.UNIT; k++) {
@@ -382,7 +381,7 @@ public partial class gmBattle : MonoBehaviour {
 					// Row 1 is used for units that have finished acting and row 0 for the rest.
 					// The column is the unit type.
 					GUI.color = UnitColor[SLGUnit[k].m_ActionEnd ? 1 : 0, (int)SLGUnit[k].m_Type];
-					GUI.DrawTexture(new Rect(x + 16f * ((float)SLGUnit[k].m_MapX), y + 16f * ((float)SLGUnit[k].m_MapY), 16f, 16f), m_MapTexture);
+					GUI.DrawTexture(new Rect(x + 16f * SLGUnit[k].m_MapX, y + 16f * SLGUnit[k].m_MapY, 16f, 16f), m_MapTexture);
 				}
 			}
 			GUI.color = new Color(1f, 1f, 1f);
@@ -390,7 +389,7 @@ public partial class gmBattle : MonoBehaviour {
 		}
 		if (MessageExec != MessageExecNo.NONE) {
 			GUI.color = new Color(0f, 0f, 0f, 0.4f);
-			GUI.DrawTexture(new Rect(0f, 0f, 960f, 544f), m_MapTexture);
+			GUI.DrawTexture(new Rect(0f, 0f, baseWidth, baseHeight), m_MapTexture);
 			GUI.color = new Color(1f, 1f, 1f);
 			switch (MessageType) {
 				case MessageTypeNo.WIN:
@@ -422,10 +421,10 @@ public partial class gmBattle : MonoBehaviour {
 				Style.fontSize = 18;
 				Style.fontStyle = FontStyle.BoldAndItalic;
 				Style.alignment = TextAnchor.UpperCenter;
-				GUI.Label(new Rect(392f, (87f), 170f, 18f), StageData[InfoStage].StageName, Style);
+				GUI.Label(new Rect(392f, 87f, 170f, 18f), StageData[InfoStage].StageName, Style);
 				Style.normal.textColor = Color.cyan;
 				Style.fontStyle = FontStyle.Bold;
-				GUI.Label(new Rect(408f, (112f), 128f, 18f), "ポーズメニュー", Style);
+				GUI.Label(new Rect(408f, 112f, 128f, 18f), "ポーズメニュー", Style);
 				Style.alignment = TextAnchor.UpperLeft;
 				for (int k = 0; k <= PauseCursorMax; k++) {
 					if (k != PauseCursor) {
@@ -475,7 +474,7 @@ public partial class gmBattle : MonoBehaviour {
 				Style.normal.textColor = Color.white;
 				Style.fontSize = 18;
 				Style.alignment = TextAnchor.UpperCenter;
-				GUI.Label(new Rect(872f, 14f, 40f, 20f), string.Format("{0}", MapAttrText[(int)SLGMap.GetAttr(MapCursorX, MapCursorY)]), Style);
+				GUI.Label(new Rect(872f, 14f, 40f, 20f), string.Format("{0}", MapAttrText[SLGMap.GetAttr(MapCursorX, MapCursorY)]), Style);
 				for (int m = 0; m < 3; m++) {
 					Style.normal.textColor = Color.black;
 					Style.alignment = TextAnchor.UpperLeft;
@@ -495,8 +494,8 @@ public partial class gmBattle : MonoBehaviour {
 				GUI.DrawTexture(new Rect(350f, 7f, 266f, 48f), WinLose);
 				Style.normal.textColor = new Color(0.235F, 0.145F, 0.004F, 1.00F);
 				Style.fontSize = 14;
-				GUI.Label(new Rect(437f, (11f), 320f, 24f), StageData[InfoStage].WinInfo, Style);
-				GUI.Label(new Rect(437f, (35f), 320f, 24f), StageData[InfoStage].LoseInfo, Style);
+				GUI.Label(new Rect(437f, 11f, 320f, 24f), StageData[InfoStage].WinInfo, Style);
+				GUI.Label(new Rect(437f, 35f, 320f, 24f), StageData[InfoStage].LoseInfo, Style);
 				Style.fontSize = 18;
 				if (UnitInfoNo != -1) {
 					switch (SLGUnit[UnitInfoNo].m_Type) {
@@ -597,12 +596,12 @@ public partial class gmBattle : MonoBehaviour {
 				if (CutInExec == CutInExecNo.ANIM) {
 					float[] pos = new float[2];
 					if (CutInWait < 25) {
-						pos[0] = (float)GetMove(960, 270, CutInWait, 24, MoveType.SPEED_DOWN);
-						pos[1] = (float)GetMove(-420, 270, CutInWait, 24, MoveType.SPEED_DOWN);
-						float alpha = (float)GetMove(0, 100, CutInWait, 24, MoveType.SPEED_DOWN) / 100.0F;
+						pos[0] = GetMove(960, 270, CutInWait, 24, MoveType.SPEED_DOWN);
+						pos[1] = GetMove(-420, 270, CutInWait, 24, MoveType.SPEED_DOWN);
+						float alpha = GetMove(0, 100, CutInWait, 24, MoveType.SPEED_DOWN) / 100.0F;
 						// The vertical scale grows from 0.01 to 1 during the slide-in. It starts
 						// at 1 rather than 0 so the scale is never zero.
-						float y = (float)GetMove(1, 100, CutInWait, 24, MoveType.SPEED_DOWN) / 100.0F;
+						float y = GetMove(1, 100, CutInWait, 24, MoveType.SPEED_DOWN) / 100.0F;
 						// Each layer has its own pivot, so GUI.matrix is restored after every
 						// ScaleAroundPivot. Without this the scales would stack.
 						Matrix4x4 save_matrix = GUI.matrix;
@@ -630,9 +629,9 @@ public partial class gmBattle : MonoBehaviour {
 						GUI.DrawTexture(new Rect(270f, 182f, 420f, 180f), CutInBg[CutInData[SLGUnit[SelectUnitNo].m_CutIn - 1, 1]]);
 						GUI.DrawTexture(new Rect(270f, 182f, 420f, 180f), CutIn[(SLGUnit[SelectUnitNo].m_CutIn - 1)]);
 					} else {
-						pos[0] = (float)GetMove(270, -420, CutInWait - 35, 24, MoveType.SPEED_UP);
-						float alpha = (float)GetMove(100, 0, CutInWait - 35, 24, MoveType.SPEED_UP) / 100.0F;
-						float y = (float)GetMove(100, 1, CutInWait - 35, 24, MoveType.SPEED_UP) / 100.0F;
+						pos[0] = GetMove(270, -420, CutInWait - 35, 24, MoveType.SPEED_UP);
+						float alpha = GetMove(100, 0, CutInWait - 35, 24, MoveType.SPEED_UP) / 100.0F;
+						float y = GetMove(100, 1, CutInWait - 35, 24, MoveType.SPEED_UP) / 100.0F;
 						GUI.color = new Color(1f, 1f, 1f, alpha);
 						GUI.DrawTexture(new Rect(pos[0], 182f, 420f, 180f), CutInBg[CutInData[SLGUnit[SelectUnitNo].m_CutIn - 1, 1]]);
 						GUI.DrawTexture(new Rect(pos[0], 182f, 420f, 180f), CutIn[(SLGUnit[SelectUnitNo].m_CutIn - 1)]);

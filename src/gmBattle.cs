@@ -113,12 +113,12 @@ public partial class gmBattle : MonoBehaviour
     /// The capacity is fixed at 70 slots, indexed 0 to 69, and every slot starts null. Index 70 or
     /// higher throws IndexOutOfRangeException, and each slot must be filled before use.
     /// </summary>
-    private slgUnit[] SLGUnit = new slgUnit[70];
+    private slgUnit[] SLGUnit = new slgUnit[(int)Max.UNIT];
     /// <summary>
     /// The capacity is fixed at 110 slots, indexed 0 to 109, and every slot starts null until
     /// assigned.
     /// </summary>
-    private slgEffect[] SLGEffect = new slgEffect[110];
+    private slgEffect[] SLGEffect = new slgEffect[(int)Max.EFFECT];
     private static Unit EffectNumberModelId;
     private static Unit EffectWeaponModelId;
     private static Unit EffectDarkModelId;

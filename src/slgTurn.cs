@@ -87,10 +87,7 @@ public class slgTurn
     public slgEffect.Type m_Effect;    //エフェクトタイプ
     public int m_UnitCsvNo = -1;   //Unit.CsvDataの要素数
     public int m_CsvTurnMax=1;   //CsvDataの最大ターン数
-    /// <summary>
-    /// Size must stay equal to Max.SCRIPT, which caps how many entries get filled.
-    /// </summary>
-    public TurnScript[] m_Script = new TurnScript[3] { new TurnScript(), new TurnScript(), new TurnScript() };       //スクリプト情報
+    public TurnScript[] m_Script = new TurnScript[(int)Max.SCRIPT] { new TurnScript(), new TurnScript(), new TurnScript() };       //スクリプト情報
     public int m_ScriptCount;    //スクリプト数
     public enum Max
     {
@@ -178,7 +175,7 @@ public class slgTurn
                 if (slgUnit.CsvModelNoCount == 0)
                 {
                     //船
-                    slgUnit.CsvModelNoShip = m_CsvData[m_CsvDataCount].IndexOf('s') != -1 ? true : false;
+                    slgUnit.CsvModelNoShip = m_CsvData[m_CsvDataCount].IndexOf('s') != -1;
                     m_CsvDataCount++;
                 }
                 slgUnit.CsvType[slgUnit.CsvModelNoCount] = tType;//ユニットタイプ

@@ -338,12 +338,9 @@ public class slgUnit
 
     public Unit           m_ModelId;
     public int            m_ModelNo;
-    /// <summary>
-    /// These shared tables hold 100 entries each, matching Max.CSV_MODEL_NO.
-    /// </summary>
-    public static int[]   CsvModelNo = new int[100];
-    public static Type[]  CsvType = new Type[100];
-    public static int[]   CsvCutIn = new int[100];
+    public static int[]   CsvModelNo = new int[(int)Max.CSV_MODEL_NO];
+    public static Type[]  CsvType = new Type[(int)Max.CSV_MODEL_NO];
+    public static int[]   CsvCutIn = new int[(int)Max.CSV_MODEL_NO];
     public static int     CsvModelNoCount = 0;
     public static bool    CsvModelNoShip = false;
     public int            m_ModelCsvNo;
@@ -691,31 +688,31 @@ public class slgUnit
         switch (type)
         {
             case DamageType.NORMAL:
-                float npc;
+                float crit_mul;
                 if (critical == true)
                 {
-                    npc = 2.0f;
-                    int r, npk;
+                    crit_mul = 2.0f;
+                    int r, crit_pct;
                     // The critical chance is in percent. It starts at 5 plus the attacker's bonus
                     // rate, so a rate of 0.1 and RANGE1 give 5 + 10 + 10 = 25 percent.
-                    npk = 5 + (int)(unit.m_CriticalUpRate * 100.0f);
+                    crit_pct = 5 + (int)(unit.m_CriticalUpRate * 100.0f);
                     for (int s = 0; s < (int)Max.SPECIAL; s++)
                     {
                         switch (unit.m_Special[s])
                         {
                             case Special.RANGE1:
-                                npk += 10;
+                                crit_pct += 10;
                                 break;
                             case Special.RANGE2:
-                                npk += 5;
+                                crit_pct += 5;
                                 break;
                             case Special.C_ATTACK:               
-                                npc = 3.0f;
+                                crit_mul = 3.0f;
                                 break;
                         }
                     }
                     r = UnityEngine.Random.Range(0, 100);
-                    m_Critical = ((r < npk) ? Critical.NORMAL : Critical.NONE);
+                    m_Critical = ((r < crit_pct) ? Critical.NORMAL : Critical.NONE);
                     // One in three hits that landed a critical becomes SUPER. Range(0, 3) returns
                     // 0 to 2.
                     if (m_Critical != Critical.NONE && UnityEngine.Random.Range(0, 3) == 1)
@@ -727,103 +724,103 @@ public class slgUnit
                     switch (m_Critical)
                     {
                         case Critical.NONE:
-                            npc = 1.0f;
+                            crit_mul = 1.0f;
                             break;
                         case Critical.SUPER:
-                            npc = 3.0f;
+                            crit_mul = 3.0f;
                             break;
                     }
                 }
                 else
                 {
-                    npc = 1.0f;
+                    crit_mul = 1.0f;
                     m_Critical = Critical.NONE;
                 }
 
-                float k;
+                float atk_mul;
                 // The attack multiplier adds to 1 plus the attacker's bonus. The H, L and J
                 // specials here test the defender's kind.
-                k = 1.0f + unit.m_AttackUpRate;
+                atk_mul = 1.0f + unit.m_AttackUpRate;
                 for (int s = 0; s < (int)Max.SPECIAL; s++)
                 {
                     switch (unit.m_Special[s])
                     {
                         case Special.A_ATTACK1:
-                            k += 0.3f;
+                            atk_mul += 0.3f;
                             break;
                         case Special.A_ATTACK2:
-                            k += 0.2f;
+                            atk_mul += 0.2f;
                             break;
                         case Special.A_ATTACK3:
-                            k += 0.1f;
+                            atk_mul += 0.1f;
                             break;
                         case Special.H_ATTACK1:
-                            if (m_Kind == Kind.HORSE1) k += 0.2f;
+                            if (m_Kind == Kind.HORSE1) atk_mul += 0.2f;
                             break;
                         case Special.H_ATTACK2:
-                            if (m_Kind == Kind.HORSE1) k += 0.2f;
+                            if (m_Kind == Kind.HORSE1) atk_mul += 0.2f;
                             break;
                         case Special.L_ATTACK1:
-                            if (m_Kind == Kind.LANCE) k += 0.2f;
+                            if (m_Kind == Kind.LANCE) atk_mul += 0.2f;
                             break;
                         case Special.L_ATTACK2:
-                            if (m_Kind == Kind.LANCE) k += 0.2f;
+                            if (m_Kind == Kind.LANCE) atk_mul += 0.2f;
                             break;
                         case Special.J_ATTACK1:
-                            if (m_Kind == Kind.GEKI) k += 0.2f;
+                            if (m_Kind == Kind.GEKI) atk_mul += 0.2f;
                             break;
                         case Special.J_ATTACK2:
-                            if (m_Kind == Kind.GEKI) k += 0.2f;
+                            if (m_Kind == Kind.GEKI) atk_mul += 0.2f;
                             break;
                     }
                 }
 
                 if (unit.m_Kind != Kind.MAGIC)
                 {
-                    // Example: rate 0.2, multiplier 1, power 72, soldiers 4000 and k 1 give 0.2 *
-                    // 72 * 4000 / 100 = 576. A 10 percent power correction then removes 57,
+                    // Example: rate 0.2, crit_mul 1, power 72, soldiers 4000 and atk_mul 1 give
+                    // 0.2 * 72 * 4000 / 100 = 576. A 10 percent power correction then removes 57,
                     // leaving 519.
-                    m_Damage = (int)(unit.m_AttackRate * npc * unit.m_Power * unit.m_Soldier / 100.0f * k);
+                    m_Damage = (int)(unit.m_AttackRate * crit_mul * unit.m_Power * unit.m_Soldier / 100.0f * atk_mul);
                     m_Damage -= m_Damage * m_PowerCorrection / 100;
                 }
                 else
                 {
-                    m_Damage = (int)(unit.m_AttackRate * npc * unit.m_Brain * unit.m_Soldier / 100.0f * k);
+                    m_Damage = (int)(unit.m_AttackRate * crit_mul * unit.m_Brain * unit.m_Soldier / 100.0f * atk_mul);
                     m_Damage -= m_Damage * m_BrainCorrection / 100;
                 }
 
                 // The defender's reductions subtract from 1 minus its defense rate. The factor is
                 // floored at 0, so damage can reach 0 but never turn into healing.
-                float j = 1.0f - m_DefenseRate;
+                float def_mul = 1.0f - m_DefenseRate;
                 for (int s = 0; s < (int)Max.SPECIAL; s++)
                 {
                     switch (m_Special[s])
                     {
                         case Special.H_ATTACK1:
-                            if (unit.m_Kind == Kind.HORSE1) j -= 0.1f;
+                            if (unit.m_Kind == Kind.HORSE1) def_mul -= 0.1f;
                             break;
                         case Special.H_ATTACK3:
-                            if (unit.m_Kind == Kind.HORSE1) j -= 0.1f;
+                            if (unit.m_Kind == Kind.HORSE1) def_mul -= 0.1f;
                             break;
                         case Special.L_ATTACK1:
-                            if (unit.m_Kind == Kind.LANCE) j -= 0.1f;
+                            if (unit.m_Kind == Kind.LANCE) def_mul -= 0.1f;
                             break;
                         case Special.L_ATTACK3:
-                            if (unit.m_Kind == Kind.LANCE) j -= 0.1f;
+                            if (unit.m_Kind == Kind.LANCE) def_mul -= 0.1f;
                             break;
                         case Special.J_ATTACK1:
-                            if (unit.m_Kind == Kind.GEKI) j -= 0.1f;
+                            if (unit.m_Kind == Kind.GEKI) def_mul -= 0.1f;
                             break;
                         case Special.J_ATTACK3:
-                            if (unit.m_Kind == Kind.GEKI) j -= 0.1f;
+                            if (unit.m_Kind == Kind.GEKI) def_mul -= 0.1f;
                             break;
                         case Special.MAGIC:
-                            if (unit.m_Kind == Kind.MAGIC) j -= 0.4f;
+                            if (unit.m_Kind == Kind.MAGIC) def_mul -= 0.4f;
                             break;
                     }
                 }
-                if (j < 0.0f) j = 0.0f;
-                m_Damage = (int)(m_Damage * j);
+                if (def_mul < 0.0f) def_mul = 0.0f;
+                m_Damage = (int)(m_Damage * def_mul);
                 // Damage is capped at 99999 after all multipliers.
                 if (m_Damage > 99999) m_Damage = 99999;
                 break;
