@@ -132,7 +132,7 @@ public partial class gmBattle : MonoBehaviour {
 		//ユニット表示設定
 		case slgTurn.Type.UNIT_SET :
 			SetUnit();
-			bool pflag = false;
+			bool player_found = false;
 			//未行動判定
 			int panic_unit_no = -1;
 			for(i = 0;i < SLGUnit.Length;i++) {
@@ -149,7 +149,7 @@ public partial class gmBattle : MonoBehaviour {
 						}
 						//味方
 						if(SLGUnit[i].m_Type == slgUnit.Type.PLAYER) {
-							pflag = true;
+							player_found = true;
 							if(SLGUnit[i].m_Panic && panic_unit_no == -1) {
 								panic_unit_no = i;
 							}
@@ -169,7 +169,7 @@ public partial class gmBattle : MonoBehaviour {
 			// With no player unit on the field, the player phase is skipped and the NPC side acts
 			// first. A confused (m_Panic) player unit is forced straight into its special step
 			// without waiting for input.
-			if(pflag) {
+			if(player_found) {
 				if(panic_unit_no == -1) {
 					SLGTurn.m_Type = slgTurn.Type.PLAYER_SELECT;
 				} else {
@@ -337,9 +337,9 @@ public partial class gmBattle : MonoBehaviour {
 		case slgTurn.Type.PLAYER_COMMAND :
 			//移動後移動は非対応
 			if(SelectUnitCommandType != CommandType.MOVE_END) {
-				bool sign;
-				sign = false;
-				if(Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.LEFT) || Sys.Pad.IsStickRepeat(0)) {
+				bool moved;
+				moved = false;
+				if(Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.LEFT) || Sys.Pad.IsStickRepeat((int)PadInfo.STICK.UP)) {
 					// The menu cursor wraps over 0 (move), 1 (attack), 2 (stop). With NO_ATTACK,
 					// moving left from 2 skips 1 to land on 0. With MOVE_NORMAL, 0 is skipped
 					// because the unit has already moved.
@@ -355,9 +355,9 @@ public partial class gmBattle : MonoBehaviour {
 							SelectUnitCommandCursor = 2;
 						}
 					}
-					sign = true;
+					moved = true;
 				}
-				if(Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.RIGHT) || Sys.Pad.IsStickRepeat(1)) {
+				if(Sys.Pad.IsRepeat((uint)PadInfo.BUTTON.RIGHT) || Sys.Pad.IsStickRepeat((int)PadInfo.STICK.DOWN)) {
 					SelectUnitCommandCursor = (SelectUnitCommandCursor == 2) ? 0 : SelectUnitCommandCursor+1;
 					//停止中は戦闘を非対応
 					if(SelectUnitCommandType == CommandType.NO_ATTACK) {
@@ -370,9 +370,9 @@ public partial class gmBattle : MonoBehaviour {
 							SelectUnitCommandCursor = 1;
 						}
 					}
-					sign = true;
+					moved = true;
 				}
-				if(sign) {
+				if(moved) {
 					Sys.Snd.PlaySe(SoundMan.WSD_SE06_MESSAGE02,false);
 				}
 			}
@@ -600,18 +600,18 @@ public partial class gmBattle : MonoBehaviour {
 			}
 			//味方が全員行動終了した場合は顧問
 			if(SLGTurn.m_Type == slgTurn.Type.PLAYER_ACTION_END) {
-				bool allf = true;
+				bool all_end = true;
 				panic_unit_no = -1;
 				for(i = 0;i < SLGUnit.Length;i++) {
 					if(SLGUnit[i].m_Use && SLGUnit[i].m_Type == slgUnit.Type.PLAYER && !SLGUnit[i].m_ActionEnd) {
-						allf = false;
+						all_end = false;
 						//オート解除中はスルー
 						if(!Auto && SLGUnit[i].m_Panic && panic_unit_no == -1) {
 							panic_unit_no = i;
 						}
 					}
 				}
-				if(allf) {
+				if(all_end) {
 					for(i = 0;i < SLGUnit.Length;i++) {
 						if(SLGUnit[i].m_Use && SLGUnit[i].m_Type == slgUnit.Type.PLAYER && SLGUnit[i].m_Panic && !SLGUnit[i].m_AttackEnd) {
 							SLGUnit[i].m_Panic = false;

@@ -193,7 +193,7 @@ public partial class gmBattle : MonoBehaviour {
 	// ユニット情報エリア表示
 	private void SetUnitInfo(int no) {
 		int i, cnt;
-		bool flag;
+		bool init;
 		AreaInfo move = new AreaInfo();
 		AreaInfo attack = new AreaInfo();
 
@@ -218,15 +218,15 @@ public partial class gmBattle : MonoBehaviour {
 
 				// 攻撃エリア
 						i = 0;
-						flag = true;
+						init = true;
 						// Attack range is taken from every reachable tile; only the first call
-						// passes true, presumably to clear the previous attack area.
+						// passes init true, presumably to clear the previous attack area.
 						for (; i < SLGMap.m_SizeY; i++) {
 							cnt = 0;
 							for (; cnt < SLGMap.m_SizeX; cnt++) {
 								if (SLGMap.CheckUnitMove(cnt, i)) {
-									SLGMap.SetUnitAttack(cnt, i, SLGUnit[UnitInfoNo].m_Type, ref SLGUnit[UnitInfoNo].m_AttackRange, flag, false);
-									flag = false;
+									SLGMap.SetUnitAttack(cnt, i, SLGUnit[UnitInfoNo].m_Type, ref SLGUnit[UnitInfoNo].m_AttackRange, init, false);
+									init = false;
 								}
 							}
 						}
@@ -282,12 +282,12 @@ public partial class gmBattle : MonoBehaviour {
 		int i, cnt;
 		// The opposite side: DEFENSE_DOWN lowers defence for the other army, so that side's grid
 		// is reset here too.
-		slgUnit.Type tmp = (type != slgUnit.Type.ENEMY ? slgUnit.Type.ENEMY : slgUnit.Type.PLAYER);
+		slgUnit.Type other = (type != slgUnit.Type.ENEMY ? slgUnit.Type.ENEMY : slgUnit.Type.PLAYER);
 
 		SLGMap.InitUnitCriticalUp(type);
 		SLGMap.InitUnitAttackUp(type);
 		SLGMap.InitUnitDefenseUp(type);
-		SLGMap.InitUnitDefenseDown(tmp);
+		SLGMap.InitUnitDefenseDown(other);
 		i = 0;
 		for (; i < (int)Max.UNIT; i++) {
 			if (SLGUnit[i].m_Use == false || SLGUnit[i].m_Type != type) {
@@ -295,7 +295,7 @@ public partial class gmBattle : MonoBehaviour {
 			}
 			// Each unit has three special slots; level 1 skills pass the largest value (3), level
 			// 3 the smallest (1).
-			for (cnt = 0; cnt < 3; cnt++) {
+			for (cnt = 0; cnt < (int)slgUnit.Max.SPECIAL; cnt++) {
 				switch (SLGUnit[i].m_Special[cnt]) {
 				case slgUnit.Special.CRITICAL1:
 					SLGMap.SetUnitCriticalUp(type, SLGUnit[i].m_MapX, SLGUnit[i].m_MapY, 3);
@@ -319,7 +319,7 @@ public partial class gmBattle : MonoBehaviour {
 					SLGMap.SetUnitDefenseUp(type, SLGUnit[i].m_MapX, SLGUnit[i].m_MapY);
 					break;
 				case slgUnit.Special.DEFENSE_DOWN:
-					SLGMap.SetUnitDefenseDown(tmp, SLGUnit[i].m_MapX, SLGUnit[i].m_MapY);
+					SLGMap.SetUnitDefenseDown(other, SLGUnit[i].m_MapX, SLGUnit[i].m_MapY);
 					break;
 				}
 			}
@@ -363,8 +363,8 @@ public partial class gmBattle : MonoBehaviour {
 		SLGUnit[SelectUnitNo].m_MapX = SelectUnitMapX;
 		SLGUnit[SelectUnitNo].m_MapY = SelectUnitMapY;
 		// Tile centre in world space: tile 3 gives 8 + 16 * 3 = 56.
-		SLGUnit[SelectUnitNo].m_Position.x = (float)(8 + 16 * SelectUnitMapX);
-		SLGUnit[SelectUnitNo].m_Position.y = (float)(8 + 16 * SelectUnitMapY);
+		SLGUnit[SelectUnitNo].m_Position.x = 8 + 16 * SelectUnitMapX;
+		SLGUnit[SelectUnitNo].m_Position.y = 8 + 16 * SelectUnitMapY;
 		SLGUnit[SelectUnitNo].m_Dir = SelectUnitDir;
 		SLGUnit[SelectUnitNo].m_MoveEnd = false;
 		B3D.SetUnitPosition(SLGUnit[SelectUnitNo].m_ModelId, SLGUnit[SelectUnitNo].m_Position.x, SLGUnit[SelectUnitNo].m_Position.y, (int)SLGUnit[SelectUnitNo].m_Dir);

@@ -42,8 +42,8 @@ public partial class gmBattle : MonoBehaviour {
 					SLGUnit[SelectAttackUnitNo].m_MapY = mapY;
 					// Tile to world position: 16 units per tile plus half a tile to centre it.
 					// Example: tile 3 gives 8 + 48 = 56.
-					SLGUnit[SelectAttackUnitNo].m_Position.x = 8f + (float)(16 * mapX);
-					SLGUnit[SelectAttackUnitNo].m_Position.y = 8f + (float)(16 * mapY);
+					SLGUnit[SelectAttackUnitNo].m_Position.x = 8f + 16 * mapX;
+					SLGUnit[SelectAttackUnitNo].m_Position.y = 8f + 16 * mapY;
 					B3D.SetUnitPosition(SLGUnit[SelectAttackUnitNo].m_ModelId, SLGUnit[SelectAttackUnitNo].m_Position.x, SLGUnit[SelectAttackUnitNo].m_Position.y, (int)SLGUnit[SelectAttackUnitNo].m_Dir);
 					SLGMap.SetUnit(SLGUnit[SelectAttackUnitNo].m_MapX, SLGUnit[SelectAttackUnitNo].m_MapY, SLGUnit[SelectAttackUnitNo].m_Type);
 					SetUnitParamAttr(SLGUnit[SelectAttackUnitNo].m_Type, true);
@@ -69,7 +69,7 @@ public partial class gmBattle : MonoBehaviour {
 					// When the main target is a castle, the first castle found on a side tile is
 					// passed over. The flag lets only one be skipped.
 					bool skipCastle = SLGUnit[SelectAttackUnitNo].m_Type == slgUnit.Type.CASTLE_P || SLGUnit[SelectAttackUnitNo].m_Type == slgUnit.Type.CASTLE_E;
-					for (int i = 0; i < 2; i++) {
+					for (int i = 0; i < (int)Max.ATTACK_SUB; i++) {
 						mapX = SLGUnit[SelectAttackUnitNo].m_MapX + Range3AttackData[(int)SLGUnit[SelectUnitNo].m_Dir,i,0];
 						mapY = SLGUnit[SelectAttackUnitNo].m_MapY + Range3AttackData[(int)SLGUnit[SelectUnitNo].m_Dir,i,1];
 						SelectAttackSubUnitNo[i] = -1;
@@ -217,7 +217,7 @@ public partial class gmBattle : MonoBehaviour {
 			// Each side target is resolved in turn with SelectAttackUnitNo temporarily swapped.
 			// The entry is cleared to -1 after its hit, so a resumed call after a cut-in does not
 			// hit it twice. The main target is hit last through attackEnd.
-			while (subUnitNo < 2) {
+			while (subUnitNo < (int)Max.ATTACK_SUB) {
 				if (SelectAttackSubUnitNo[subUnitNo] != -1) {
 					int saveNo = SelectAttackUnitNo;
 					SelectAttackUnitNo = SelectAttackSubUnitNo[subUnitNo];
@@ -291,7 +291,7 @@ public partial class gmBattle : MonoBehaviour {
 										// In a normal attack, each strike's damage number is
 										// offset 8 units per strike so the numbers do not overlap.
 										// Counter turns use no offset.
-										npos = (float)(8 * subUnitNo);
+										npos = 8 * subUnitNo;
 										break;
 									default:
 										npos = 0f;
@@ -363,13 +363,13 @@ public partial class gmBattle : MonoBehaviour {
 									int castleIdx = 0;
 									// If a unit linked to this one by castle number was already
 									// hit by this line, this unit is skipped.
-									while (castleIdx < 3) {
+									while (castleIdx < (int)slgUnit.Max.CASTLE_NO) {
 										if (SLGUnit[subUnitNo].m_CastleNo[castleIdx] != -1 && SelectUnitAttackCastle[SLGUnit[subUnitNo].m_CastleNo[castleIdx]]) {
 											break;
 										}
 										castleIdx++;
 									}
-									if (castleIdx != 3) {
+									if (castleIdx != (int)slgUnit.Max.CASTLE_NO) {
 										break;
 									}
 									int saveNo = SelectAttackUnitNo;
@@ -455,7 +455,7 @@ public partial class gmBattle : MonoBehaviour {
 			UnitEnemySoldier -= oldSoldier - SLGUnit[SelectAttackUnitNo].m_Soldier;
 		}
 		int i;
-		for (i = 0; i < 3; i++) {
+		for (i = 0; i < (int)slgUnit.Max.CASTLE_NO; i++) {
 			if (SLGUnit[SelectAttackUnitNo].m_CastleNo[i] != -1) {
 				// Linked units share one soldier count, so every unit listed in m_CastleNo is kept
 				// equal to the unit just hit.
@@ -504,7 +504,7 @@ public partial class gmBattle : MonoBehaviour {
 		// their slots freed.
 		if (SLGUnit[SelectAttackUnitNo].m_Soldier == 0) {
 			i = 0;
-			while (i < 3) {
+			while (i < (int)slgUnit.Max.CASTLE_NO) {
 				if (SLGUnit[SelectAttackUnitNo].m_CastleNo[i] != -1) {
 					SLGMap.DelUnit(SLGUnit[SLGUnit[SelectAttackUnitNo].m_CastleNo[i]].m_MapX, SLGUnit[SLGUnit[SelectAttackUnitNo].m_CastleNo[i]].m_MapY);
 					SLGUnit[SLGUnit[SelectAttackUnitNo].m_CastleNo[i]].End();
@@ -534,7 +534,7 @@ public partial class gmBattle : MonoBehaviour {
 					}
 					break;
 				case LoseTypeNo.UNIT2:
-					for (i = 0; i < 2; i++) {
+					for (i = 0; i < (int)Max.STAGE_LOSE_DATA; i++) {
 						if (unitNo == StageData[Sys.Wk.BattleStage].LoseData[i]) {
 							StageLoseDel[i] = true;
 							break;
@@ -542,9 +542,9 @@ public partial class gmBattle : MonoBehaviour {
 					}
 					// Lose only when both listed units have fallen. The flags persist across calls
 					// in StageLoseDel.
-					for (i = 0; i < 2 && StageLoseDel[i]; i++) {
+					for (i = 0; i < (int)Max.STAGE_LOSE_DATA && StageLoseDel[i]; i++) {
 					}
-					if (i == 2) {
+					if (i == (int)Max.STAGE_LOSE_DATA) {
 						SetMessage(MessageTypeNo.LOSE);
 						return 1;
 					}
@@ -580,7 +580,7 @@ public partial class gmBattle : MonoBehaviour {
 					break;
 				case WinTypeNo.UNIT2:
 					// WinData entries end at -1. At most three targets are tracked.
-					for (i = 0; i < 3 && StageData[Sys.Wk.BattleStage].WinData[i] != -1; i++) {
+					for (i = 0; i < (int)Max.STAGE_WIN_DATA && StageData[Sys.Wk.BattleStage].WinData[i] != -1; i++) {
 						if (unitNo == StageData[Sys.Wk.BattleStage].WinData[i]) {
 							StageWinDel[i] = true;
 							break;
@@ -588,7 +588,7 @@ public partial class gmBattle : MonoBehaviour {
 					}
 					i = 0;
 					int delCount = 0;
-					while (i < 3) {
+					while (i < (int)Max.STAGE_WIN_DATA) {
 						if (StageData[Sys.Wk.BattleStage].WinData[i] != -1 && StageWinDel[i]) {
 							delCount++;
 						}
@@ -601,7 +601,7 @@ public partial class gmBattle : MonoBehaviour {
 					}
 					break;
 				case WinTypeNo.UNIT3:
-					for (i = 0; i < 3 && StageData[Sys.Wk.BattleStage].WinData[i] != -1; i++) {
+					for (i = 0; i < (int)Max.STAGE_WIN_DATA && StageData[Sys.Wk.BattleStage].WinData[i] != -1; i++) {
 						if (unitNo == StageData[Sys.Wk.BattleStage].WinData[i]) {
 							StageWinDel[i] = true;
 							break;
@@ -609,9 +609,9 @@ public partial class gmBattle : MonoBehaviour {
 					}
 					// UNIT3 wins only when every listed unit has fallen. Unused -1 slots count as
 					// done.
-					for (i = 0; i < 3 && (StageData[Sys.Wk.BattleStage].WinData[i] == -1 || StageWinDel[i]); i++) {
+					for (i = 0; i < (int)Max.STAGE_WIN_DATA && (StageData[Sys.Wk.BattleStage].WinData[i] == -1 || StageWinDel[i]); i++) {
 					}
-					if (i == 3) {
+					if (i == (int)Max.STAGE_WIN_DATA) {
 						SetMessage(MessageTypeNo.WIN);
 						return 1;
 					}

@@ -139,7 +139,7 @@ public partial class gmBattle : MonoBehaviour {
 						// Count starts at 1 for the target itself. When the target is a castle,
 						// the first castle cell met in the splash is not counted again.
 						castle = targetCastle ;
-						for( int p = 0 ; p < 2 ; p++ ){
+						for( int p = 0 ; p < (int)Max.ATTACK_SUB ; p++ ){
 							ax = tx + Range3AttackData[(int)AiB3DirData[dir], p, 0] ;
 							ay = ty + Range3AttackData[(int)AiB3DirData[dir], p, 1] ;
 							if( ax < 0 || ax >= SLGMap.m_SizeX || ay < 0 || ay >= SLGMap.m_SizeY ) continue ;
@@ -449,7 +449,7 @@ public partial class gmBattle : MonoBehaviour {
 		// A false return leaves the special step finished.
 		SelectUnitSpecialEnd = true ;
 		if( !SLGUnit[SelectUnitNo].m_Use ) return false ;
-		if( SelectUnitSpecialCount == 3 ) return false ;
+		if( SelectUnitSpecialCount == (int)slgUnit.Max.SPECIAL ) return false ;
 
 		EffectNumberModelId = null ;
 		EffectDarkModelId = null ;
@@ -457,7 +457,7 @@ public partial class gmBattle : MonoBehaviour {
 		SelectUnitSpecialCount++ ;
 		// Skips slots whose special does nothing here, and stops at the first slot that acts. The
 		// camera moves onto the unit before that slot runs.
-		while( SelectUnitSpecialCount < 3 ){
+		while( SelectUnitSpecialCount < (int)slgUnit.Max.SPECIAL ){
 			switch( SLGUnit[SelectUnitNo].m_Special[SelectUnitSpecialCount] ){
 			case slgUnit.Special.DAMAGE:
 			case slgUnit.Special.STOP:
@@ -692,7 +692,7 @@ public partial class gmBattle : MonoBehaviour {
 		switch( MessageExec ){
 		case MessageExecNo.INIT:
 			MessageWait = 0 ;
-			Sys.Snd.PlayBgm( (int)( MessageType == MessageTypeNo.LOSE ? SoundMan.STRM_BGM18_GAMEOVER0 : SoundMan.STRM_BGM17_CLEAR0 ), false ) ;
+			Sys.Snd.PlayBgm( MessageType == MessageTypeNo.LOSE ? SoundMan.STRM_BGM18_GAMEOVER0 : SoundMan.STRM_BGM17_CLEAR0, false ) ;
 			MessageExec = MessageExecNo.ANIM ;
 			break ;
 

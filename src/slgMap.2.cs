@@ -28,102 +28,102 @@ public partial class slgMap
 
         // Clears the full 30 by 30 grid first. Cells outside this stage's size then keep terrain 0
         // and carry no unit or fire over from an earlier stage.
-        for (int x=0;x<(int)slgMap.Size.Y;x++)
+        for (int y=0;y<(int)slgMap.Size.Y;y++)
 		{
-			for (int y=0;y<(int)slgMap.Size.X;y++)
+			for (int x=0;x<(int)slgMap.Size.X;x++)
 			{
-                m_Attr[x,y] = 0;
-                UnitMoveRate[x,y] = AttrMoveRate[(int)m_Attr[x,y]];
-				Unit[x,y] = slgUnit.Type.NONE;
-                Fire[x, y] = false;
+                m_Attr[y,x] = 0;
+                UnitMoveRate[y,x] = AttrMoveRate[m_Attr[y,x]];
+				Unit[y,x] = slgUnit.Type.NONE;
+                Fire[y, x] = false;
             }
         }
 
-        for (int x = 0; x < m_SizeY; x++)
+        for (int y = 0; y < m_SizeY; y++)
         {
-            for (int y = 0; y < m_SizeX; y++)
+            for (int x = 0; x < m_SizeX; x++)
             {
                 // The stage tables hold terrain codes starting at 1. Subtracting 1 gives the
                 // 0-based index used by AttrMove, AttrMoveRate and AttrDefense, so a 0 in a table
                 // would give -1 and fail the lookup. A stage above 70 keeps terrain 0 everywhere.
                 switch (stage)
                 {
-                    case 0: m_Attr[x,y] = Attr1[x, y] - 1; break;
-                    case 1: m_Attr[x,y] = Attr2[x, y] - 1; break;
-                    case 2: m_Attr[x,y] = Attr3[x, y] - 1; break;
-                    case 3: m_Attr[x,y] = Attr4[x, y] - 1; break;
-                    case 4: m_Attr[x,y] = Attr5[x, y] - 1; break;
-                    case 5: m_Attr[x,y] = Attr6[x, y] - 1; break;
-                    case 6: m_Attr[x,y] = Attr7[x, y] - 1; break;
-                    case 7: m_Attr[x,y] = Attr8[x, y] - 1; break;
-                    case 8: m_Attr[x,y] = Attr9[x, y] - 1; break;
-                    case 9: m_Attr[x,y] = Attr10[x, y] - 1; break;
-                    case 10: m_Attr[x,y] = Attr11[x, y] - 1; break;
-                    case 11: m_Attr[x,y] = Attr12[x, y] - 1; break;
-                    case 12: m_Attr[x,y] = Attr13[x, y] - 1; break;
-                    case 13: m_Attr[x,y] = Attr14[x, y] - 1; break;
-                    case 14: m_Attr[x,y] = Attr15[x, y] - 1; break;
-                    case 15: m_Attr[x,y] = Attr16[x, y] - 1; break;
-                    case 16: m_Attr[x,y] = Attr17[x, y] - 1; break;
-                    case 17: m_Attr[x,y] = Attr18[x, y] - 1; break;
-                    case 18: m_Attr[x,y] = Attr19[x, y] - 1; break;
-                    case 19: m_Attr[x,y] = Attr20[x, y] - 1; break;
-                    case 20: m_Attr[x,y] = Attr21[x, y] - 1; break;
-                    case 21: m_Attr[x,y] = Attr22[x, y] - 1; break;
-                    case 22: m_Attr[x,y] = Attr23[x, y] - 1; break;
-                    case 23: m_Attr[x,y] = Attr24[x, y] - 1; break;
-                    case 24: m_Attr[x,y] = Attr25[x, y] - 1; break;
-                    case 25: m_Attr[x,y] = Attr26[x, y] - 1; break;
-                    case 26: m_Attr[x,y] = Attr27[x, y] - 1; break;
-                    case 27: m_Attr[x,y] = Attr28[x, y] - 1; break;
-                    case 28: m_Attr[x,y] = Attr29[x, y] - 1; break;
-                    case 29: m_Attr[x,y] = Attr30[x, y] - 1; break;
-                    case 30: m_Attr[x,y] = Attr31[x, y] - 1; break;
-                    case 31: m_Attr[x,y] = Attr32[x, y] - 1; break;
-                    case 32: m_Attr[x,y] = Attr33[x, y] - 1; break;
-                    case 33: m_Attr[x,y] = Attr34[x, y] - 1; break;
-                    case 34: m_Attr[x,y] = Attr35[x, y] - 1; break;
-                    case 35: m_Attr[x,y] = Attr36[x, y] - 1; break;
-                    case 36: m_Attr[x,y] = Attr37[x, y] - 1; break;
-                    case 37: m_Attr[x,y] = Attr38[x, y] - 1; break;
-                    case 38: m_Attr[x,y] = Attr39[x, y] - 1; break;
-                    case 39: m_Attr[x,y] = Attr40[x, y] - 1; break;
-                    case 40: m_Attr[x,y] = Attr41[x, y] - 1; break;
-                    case 41: m_Attr[x,y] = Attr42[x, y] - 1; break;
-                    case 42: m_Attr[x,y] = Attr43[x, y] - 1; break;
-                    case 43: m_Attr[x,y] = Attr44[x, y] - 1; break;
-                    case 44: m_Attr[x,y] = Attr45[x, y] - 1; break;
-                    case 45: m_Attr[x,y] = Attr46[x, y] - 1; break;
-                    case 46: m_Attr[x,y] = Attr47[x, y] - 1; break;
-                    case 47: m_Attr[x,y] = Attr48[x, y] - 1; break;
-                    case 48: m_Attr[x,y] = Attr49[x, y] - 1; break;
-                    case 49: m_Attr[x,y] = Attr50[x, y] - 1; break;
-                    case 50: m_Attr[x,y] = Attr51[x, y] - 1; break;
-                    case 51: m_Attr[x,y] = Attr52[x, y] - 1; break;
-                    case 52: m_Attr[x,y] = Attr53[x, y] - 1; break;
-                    case 53: m_Attr[x,y] = Attr54[x, y] - 1; break;
-                    case 54: m_Attr[x,y] = Attr55[x, y] - 1; break;
-                    case 55: m_Attr[x,y] = Attr56[x, y] - 1; break;
-                    case 56: m_Attr[x,y] = Attr57[x, y] - 1; break;
-                    case 57: m_Attr[x,y] = Attr58[x, y] - 1; break;
-                    case 58: m_Attr[x,y] = Attr59[x, y] - 1; break;
-                    case 59: m_Attr[x,y] = Attr60[x, y] - 1; break;
-                    case 60: m_Attr[x,y] = Attr61[x, y] - 1; break;
-                    case 61: m_Attr[x,y] = Attr62[x, y] - 1; break;
-                    case 62: m_Attr[x,y] = Attr63[x, y] - 1; break;
-                    case 63: m_Attr[x,y] = Attr64[x, y] - 1; break;
-                    case 64: m_Attr[x,y] = Attr65[x, y] - 1; break;
-                    case 65: m_Attr[x,y] = Attr66[x, y] - 1; break;
-                    case 66: m_Attr[x,y] = Attr67[x, y] - 1; break;
-                    case 67: m_Attr[x,y] = Attr68[x, y] - 1; break;
-                    case 68: m_Attr[x,y] = Attr69[x, y] - 1; break;
-                    case 69: m_Attr[x,y] = Attr70[x, y] - 1; break;
-                    case 70: m_Attr[x,y] = Attr71[x, y] - 1; break;
+                    case 0: m_Attr[y,x] = Attr1[y, x] - 1; break;
+                    case 1: m_Attr[y,x] = Attr2[y, x] - 1; break;
+                    case 2: m_Attr[y,x] = Attr3[y, x] - 1; break;
+                    case 3: m_Attr[y,x] = Attr4[y, x] - 1; break;
+                    case 4: m_Attr[y,x] = Attr5[y, x] - 1; break;
+                    case 5: m_Attr[y,x] = Attr6[y, x] - 1; break;
+                    case 6: m_Attr[y,x] = Attr7[y, x] - 1; break;
+                    case 7: m_Attr[y,x] = Attr8[y, x] - 1; break;
+                    case 8: m_Attr[y,x] = Attr9[y, x] - 1; break;
+                    case 9: m_Attr[y,x] = Attr10[y, x] - 1; break;
+                    case 10: m_Attr[y,x] = Attr11[y, x] - 1; break;
+                    case 11: m_Attr[y,x] = Attr12[y, x] - 1; break;
+                    case 12: m_Attr[y,x] = Attr13[y, x] - 1; break;
+                    case 13: m_Attr[y,x] = Attr14[y, x] - 1; break;
+                    case 14: m_Attr[y,x] = Attr15[y, x] - 1; break;
+                    case 15: m_Attr[y,x] = Attr16[y, x] - 1; break;
+                    case 16: m_Attr[y,x] = Attr17[y, x] - 1; break;
+                    case 17: m_Attr[y,x] = Attr18[y, x] - 1; break;
+                    case 18: m_Attr[y,x] = Attr19[y, x] - 1; break;
+                    case 19: m_Attr[y,x] = Attr20[y, x] - 1; break;
+                    case 20: m_Attr[y,x] = Attr21[y, x] - 1; break;
+                    case 21: m_Attr[y,x] = Attr22[y, x] - 1; break;
+                    case 22: m_Attr[y,x] = Attr23[y, x] - 1; break;
+                    case 23: m_Attr[y,x] = Attr24[y, x] - 1; break;
+                    case 24: m_Attr[y,x] = Attr25[y, x] - 1; break;
+                    case 25: m_Attr[y,x] = Attr26[y, x] - 1; break;
+                    case 26: m_Attr[y,x] = Attr27[y, x] - 1; break;
+                    case 27: m_Attr[y,x] = Attr28[y, x] - 1; break;
+                    case 28: m_Attr[y,x] = Attr29[y, x] - 1; break;
+                    case 29: m_Attr[y,x] = Attr30[y, x] - 1; break;
+                    case 30: m_Attr[y,x] = Attr31[y, x] - 1; break;
+                    case 31: m_Attr[y,x] = Attr32[y, x] - 1; break;
+                    case 32: m_Attr[y,x] = Attr33[y, x] - 1; break;
+                    case 33: m_Attr[y,x] = Attr34[y, x] - 1; break;
+                    case 34: m_Attr[y,x] = Attr35[y, x] - 1; break;
+                    case 35: m_Attr[y,x] = Attr36[y, x] - 1; break;
+                    case 36: m_Attr[y,x] = Attr37[y, x] - 1; break;
+                    case 37: m_Attr[y,x] = Attr38[y, x] - 1; break;
+                    case 38: m_Attr[y,x] = Attr39[y, x] - 1; break;
+                    case 39: m_Attr[y,x] = Attr40[y, x] - 1; break;
+                    case 40: m_Attr[y,x] = Attr41[y, x] - 1; break;
+                    case 41: m_Attr[y,x] = Attr42[y, x] - 1; break;
+                    case 42: m_Attr[y,x] = Attr43[y, x] - 1; break;
+                    case 43: m_Attr[y,x] = Attr44[y, x] - 1; break;
+                    case 44: m_Attr[y,x] = Attr45[y, x] - 1; break;
+                    case 45: m_Attr[y,x] = Attr46[y, x] - 1; break;
+                    case 46: m_Attr[y,x] = Attr47[y, x] - 1; break;
+                    case 47: m_Attr[y,x] = Attr48[y, x] - 1; break;
+                    case 48: m_Attr[y,x] = Attr49[y, x] - 1; break;
+                    case 49: m_Attr[y,x] = Attr50[y, x] - 1; break;
+                    case 50: m_Attr[y,x] = Attr51[y, x] - 1; break;
+                    case 51: m_Attr[y,x] = Attr52[y, x] - 1; break;
+                    case 52: m_Attr[y,x] = Attr53[y, x] - 1; break;
+                    case 53: m_Attr[y,x] = Attr54[y, x] - 1; break;
+                    case 54: m_Attr[y,x] = Attr55[y, x] - 1; break;
+                    case 55: m_Attr[y,x] = Attr56[y, x] - 1; break;
+                    case 56: m_Attr[y,x] = Attr57[y, x] - 1; break;
+                    case 57: m_Attr[y,x] = Attr58[y, x] - 1; break;
+                    case 58: m_Attr[y,x] = Attr59[y, x] - 1; break;
+                    case 59: m_Attr[y,x] = Attr60[y, x] - 1; break;
+                    case 60: m_Attr[y,x] = Attr61[y, x] - 1; break;
+                    case 61: m_Attr[y,x] = Attr62[y, x] - 1; break;
+                    case 62: m_Attr[y,x] = Attr63[y, x] - 1; break;
+                    case 63: m_Attr[y,x] = Attr64[y, x] - 1; break;
+                    case 64: m_Attr[y,x] = Attr65[y, x] - 1; break;
+                    case 65: m_Attr[y,x] = Attr66[y, x] - 1; break;
+                    case 66: m_Attr[y,x] = Attr67[y, x] - 1; break;
+                    case 67: m_Attr[y,x] = Attr68[y, x] - 1; break;
+                    case 68: m_Attr[y,x] = Attr69[y, x] - 1; break;
+                    case 69: m_Attr[y,x] = Attr70[y, x] - 1; break;
+                    case 70: m_Attr[y,x] = Attr71[y, x] - 1; break;
                 }
 
                 // Has to follow the terrain load, because the rate is looked up from the new
                 // terrain.
-                UnitMoveRate[x,y] = AttrMoveRate[(int)m_Attr[x,y]];
+                UnitMoveRate[y,x] = AttrMoveRate[m_Attr[y,x]];
             }
         }
     }
@@ -640,21 +640,21 @@ public partial class slgMap
         // false. Without ret the result is always false, even when targets were marked.
         if (ret)
         {
-            bool flg = false;
-            // !flg ends the outer loop once the inner break has found a target.
-            for (mapy = 0; !flg && mapy < m_SizeY; mapy++)
+            bool found = false;
+            // !found ends the outer loop once the inner break has found a target.
+            for (mapy = 0; !found && mapy < m_SizeY; mapy++)
             {
                 for (mapx = 0; mapx < m_SizeX; mapx++)
                 {
                     if (UnitAttack[mapy, mapx])
                     {
-                        flg = true;
+                        found = true;
                         break;
                     }
                 }
             }
 
-            return flg;
+            return found;
         }
         else
         {
