@@ -239,7 +239,7 @@ public partial class gmBattle : MonoBehaviour {
             int x, y;
             for (y = 0; y < SLGMap.m_SizeY; y++) {
                 for (x = 0; x < SLGMap.m_SizeX; x++) {
-                    // Cells with attribute 9 get model 96 placed on them.
+                    // Cells with attribute 9 get a MAP_FIRE model placed on them.
                     if (SLGMap.GetAttr(x, y) == 9) 
                         B3D.CreateUnit((int)Battle3D.UNIT_MDL.MAP_FIRE, PieceToField(x), PieceToField(y), 0, false, (int)Battle3D.UNIT_TYPE.EFFECT);
                 }

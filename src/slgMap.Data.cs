@@ -3,7 +3,7 @@ using UnityEngine;
 public partial class slgMap
 {
 	// Terrain attributes (the stage tables hold these plus one): 0 平地, 1 森, 2 山, 3 川, 4 橋,
-	// 5 城, 6 村, 7 城壁, 8 道, 9 兵器 (InitBattle places model 96 there), 10 浅瀬.
+	// 5 城, 6 村, 7 城壁, 8 道, 9 兵器 (InitBattle places a MAP_FIRE model there), 10 浅瀬.
 
 	// A cost no move value can pay: the cell is never reached.
 	private const int MOVE_RATE_BLOCK = -99;
