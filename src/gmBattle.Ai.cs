@@ -701,7 +701,7 @@ public partial class gmBattle : MonoBehaviour {
 			// press or when the jingle stops playing.
 			if( MessageWait < 60 ) break ;
 
-			if( Sys.Pad.IsTrigger( 1u ) ){
+			if( Sys.Pad.IsTrigger( (uint)PadInfo.BUTTON.A ) ){
 				Sys.Snd.PlaySe( SoundMan.WSD_SE02_KETTEI, false ) ;
 			} else if( Sys.Snd.CheckPlayBgm() ){
 				break ;

@@ -774,9 +774,9 @@ public partial class gmBattle : MonoBehaviour {
 				if(!Auto && !TurnEnd) {
 					AreaInfo dp = new AreaInfo();
 					//移動表示作成
-					for(i = 0;i < 30;i++) {
+					for(i = 0;i < (int)slgMap.Size.Y;i++) {
 						int j;
-						for(j = 0;j < 30;j++) {
+						for(j = 0;j < (int)slgMap.Size.X;j++) {
 							dp.area[i * 30 + j] = slgMap.UnitMove[i,j];
 						}
 					}
@@ -790,9 +790,9 @@ public partial class gmBattle : MonoBehaviour {
 				if(!Auto && !TurnEnd) {
 					AreaInfo dp = new AreaInfo();
 					//攻撃表示作成
-					for(i = 0;i < 30;i++) {
+					for(i = 0;i < (int)slgMap.Size.Y;i++) {
 						int j;
-						for(j = 0;j < 30;j++) {
+						for(j = 0;j < (int)slgMap.Size.X;j++) {
 							dp.area[i * 30 + j] = slgMap.UnitAttackArea[i,j];
 						}
 					}

@@ -234,8 +234,8 @@ public partial class gmBattle : MonoBehaviour {
 						// ３Ｄ管理
 						i = 0;
 						cnt = 0;
-						for (; i < 30; i++) {
-							for (int j = 0; j < 30; j++) {
+						for (; i < (int)slgMap.Size.Y; i++) {
+							for (int j = 0; j < (int)slgMap.Size.X; j++) {
 								move.area[cnt] = slgMap.UnitMove[i, j];
 								cnt++;
 							}
@@ -245,8 +245,8 @@ public partial class gmBattle : MonoBehaviour {
 				
 						i = 0;
 						cnt = 0;
-						for (; i < 30; i++) {
-							for (int j = 0; j < 30; j++) {
+						for (; i < (int)slgMap.Size.Y; i++) {
+							for (int j = 0; j < (int)slgMap.Size.X; j++) {
 								// Attack squares are shown only where the move area is negative,
 								// so they never overlap tiles the unit can move to.
 								if (slgMap.UnitMove[i, j] < 0) {
