@@ -141,8 +141,7 @@ public class Work
 		PlayerPrefs.SetInt("BL", Sw.BattleLevel);
 		for(int i = 0; i < (int)SELECT.MAX; i++)
 		{
-			string key = string.Format("UNL{0:d}",i);
-			PlayerPrefs.SetInt(key, Sw.Unlock[i]);
+			PlayerPrefs.SetInt(string.Format("UNL{0:d}",i), Sw.Unlock[i]);
 		}
 		PlayerPrefs.SetInt("BV", Sw.BgmVolume);
 		PlayerPrefs.SetInt("SV", Sw.SeVolume);
@@ -158,7 +157,6 @@ public class Work
 	//----------------------------
 	public void LoadData()
 	{
-		string str;
 		// A missing key reads as 0, which differs from SaveCode. A first run therefore takes the
 		// reset path and writes a full default save.
 		int code = PlayerPrefs.GetInt("CODE");
@@ -176,8 +174,7 @@ public class Work
 		Sw.BattleLevel			= (byte)PlayerPrefs.GetInt("BL");
 		for(int i = 0; i < (int)SELECT.MAX; i++)
 		{
-			str = string.Format("UNL{0:d}",i);
-			Sw.Unlock[i]		= (byte)PlayerPrefs.GetInt(str);
+			Sw.Unlock[i]		= (byte)PlayerPrefs.GetInt(string.Format("UNL{0:d}",i));
 		}
 		Sw.BgmVolume			= (byte)PlayerPrefs.GetInt("BV");
 		Sw.SeVolume				= (byte)PlayerPrefs.GetInt("SV");

@@ -169,7 +169,7 @@ public partial class gmBattle : MonoBehaviour {
 							// Stores, against the target's cell, the best standing cell found so
 							// far among those reachable this turn. The attack step reads it back
 							// through the same packing.
-							slgMap.UnitAttackArea[ty, tx] = sy * 30 + sx ;
+							slgMap.UnitAttackArea[ty, tx] = sy * (int)slgMap.Size.X + sx ;
 						}
 						if( count > score[1] ){
 							score[1] = count ;
@@ -231,7 +231,7 @@ public partial class gmBattle : MonoBehaviour {
 						}
 						if( SLGMap.CheckUnitMove( sx, sy ) && count > score[0] ){
 							score[0] = count ;
-							slgMap.UnitAttackArea[ty, tx] = sy * 30 + sx ;
+							slgMap.UnitAttackArea[ty, tx] = sy * (int)slgMap.Size.X + sx ;
 						}
 						if( count > score[1] ){
 							score[1] = count ;
@@ -311,7 +311,7 @@ public partial class gmBattle : MonoBehaviour {
 						}
 						if( SLGMap.CheckUnitMove( sx, sy ) && count > score[0] ){
 							score[0] = count ;
-							slgMap.UnitAttackArea[ty, tx] = sy * 30 + sx ;
+							slgMap.UnitAttackArea[ty, tx] = sy * (int)slgMap.Size.X + sx ;
 						}
 						if( count > score[1] ){
 							score[1] = count ;
@@ -365,8 +365,8 @@ public partial class gmBattle : MonoBehaviour {
 				// example, x = 4 and y = 2 packs to 64, which unpacks as 64 % 30 = 4 and 64 / 30 =
 				// 2. This only works while the map is under 30 cells wide.
 				int area = slgMap.UnitAttackArea[SLGUnit[target[0]].m_MapY, SLGUnit[target[0]].m_MapX] ;
-				AiMoveX = area % 30 ;
-				AiMoveY = area / 30 ;
+				AiMoveX = area % (int)slgMap.Size.X ;
+				AiMoveY = area / (int)slgMap.Size.X ;
 				AiAttackUnitNo = target[0] ;
 				return ;
 			}
@@ -738,7 +738,7 @@ public partial class gmBattle : MonoBehaviour {
 			// reused after that.
 			int index = SLGUnit[SelectUnitNo].m_CutIn - 1 ;
 			if( CutIn[index] == null ){
-				CutIn[index] = Resources.Load( string.Format( "Texture/cutin/cut{0,0:D2}", SLGUnit[SelectUnitNo].m_CutIn ) ) as Texture ;
+				CutIn[index] = Resources.Load( string.Format( "Texture/cutin/cut{0:D2}", SLGUnit[SelectUnitNo].m_CutIn ) ) as Texture ;
 			}
 			int bg = CutInData[index, 1] ;
 			if( CutInBg[bg] == null ){

@@ -24,7 +24,7 @@ public class gmCg : MonoBehaviour
         Sys = FindObjectOfType(typeof(Main)) as Main;
         // The picture index is CgNo plus 31, zero-padded to three digits: CgNo 0 loads
         // "Texture/bg/bg031" from Resources.
-        string path = string.Format("Texture/bg/bg{0,0:D3}", Sys.Wk.CgNo + 31);
+        string path = string.Format("Texture/bg/bg{0:D3}", Sys.Wk.CgNo + 31);
         Bg = Resources.Load(path) as Texture;
 
         Sys.Snd.PlayBgm(SoundMan.STRM_BGM03_MENU);
