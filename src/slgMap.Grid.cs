@@ -812,7 +812,7 @@ public partial class slgMap
         }
 
         // Each overlapping source adds 0.1: a count of 3 gives 0.3.
-        return (float)UnitCriticalUp[id, y, x] * 0.1f;
+        return UnitCriticalUp[id, y, x] * 0.1f;
     }
 
 
@@ -936,7 +936,7 @@ public partial class slgMap
         }
 
         // Each overlapping source adds 0.2: a count of 2 gives 0.4.
-        return (float)UnitAttackUp[id, y, x] * 0.2f;
+        return UnitAttackUp[id, y, x] * 0.2f;
     }
 
 
@@ -1164,7 +1164,7 @@ public partial class slgMap
 
         // Raises and lowers are worth 0.1 each and cancel out, then the terrain's defence is
         // added. Two raises and one lower on terrain worth d give 0.1 + d.
-        return (float)UnitDefenseUp[id, y, x] * 0.1f - (float)UnitDefenseDown[id, y, x] * 0.1f + AttrDefense[m_Attr[y, x]];
+        return UnitDefenseUp[id, y, x] * 0.1f - UnitDefenseDown[id, y, x] * 0.1f + AttrDefense[m_Attr[y, x]];
     }
 
 
